@@ -1,0 +1,42 @@
+using UnityEngine;
+
+namespace Weltavex
+{
+    /*
+     * 飞机触发碰撞
+     * 
+     */
+    public class PlaneTrigger : MonoBehaviour
+    {
+        private void OnTriggerEnter(Collider collision)
+        {
+            switch (GameManager.CurrStatus)
+            {
+                case GameManager.GameStatusEnum.Gaming:
+                    // The child named Channel is the opening of a gate; any other trigger that is
+                    // not named Wall counts as hitting the gate body.
+                    if (collision.name.Equals("Channel"))
+                    {
+                        var wayPoint = collision.GetComponentInParent<PlaneCollision>();
+                        PlaneController.PassThrough(wayPoint.showThroughFX);
+		                CollisionSpawner.Instance.RefreshCurrCollision();
+                    }
+                    else if (collision.name.Equals("Wall"))
+                    {
+                        PlaneController.Collision(true);
+                    }
+                    else
+                    {
+                        // The gate's PlaneCollision is expected on the parent two levels above the
+                        // collider.
+                        PlaneController.Collision(false, collision.transform.parent.parent.gameObject.GetComponent<PlaneCollision>().codeName);
+                    }
+                    break;
+                case GameManager.GameStatusEnum.Ending:
+                    // While ending, passing any trigger only plays the pass-through sound.
+                    AudioManager.PlayThrough();
+                    break;
+            }
+        }
+    }
+}
