@@ -122,9 +122,7 @@ namespace Weltavex
             // new day unless today is the 1st.
             string date = PlayerPrefs.GetString("PieceVideoTrick", "0");
             _lastVideoDate = new DateTime(KUtils.ToLong(date));
-            // Only the day of the month is compared, so the same day in another month or year
-            // counts as the same day and does not reset the count.
-            if (_lastVideoDate.Day != DateTime.Now.Day)
+            if (_lastVideoDate.Date != DateTime.Now.Date)
             {
                 PlayerPrefs.SetInt("PieceVideoTime", 0);
                 _lastVideoTime = 0;
@@ -470,7 +468,7 @@ namespace Weltavex
                 case 0:
                     // A day change since the last video restarts the count at 1, and the day is
                     // tracked in memory as well as stored.
-                    if (DateTime.Now.Day == _lastVideoDate.Day)
+                    if (DateTime.Now.Date == _lastVideoDate.Date)
                     {
                         _lastVideoTime += 1;
                     }
@@ -516,7 +514,7 @@ namespace Weltavex
         private void VideoButtonRefresh()
         {
             // The button has no listener once the daily cap is reached or every piece is unlocked.
-            if ((DateTime.Now.Day == _lastVideoDate.Day && _lastVideoTime >= maxVideoTime)
+            if ((DateTime.Now.Date == _lastVideoDate.Date && _lastVideoTime >= maxVideoTime)
                 || PiecesManager.AllPieceUnlocked)
             {
                 videoButton.onClick.RemoveAllListeners();

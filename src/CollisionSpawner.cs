@@ -413,7 +413,7 @@ namespace Weltavex
                 _spawnTextFlag = Random.Range(0f, 1f) < _currTextChance;
                 if (PiecesManager.UnlockedPieceDic[GameManager.ThemeEnum.Void].Count == 0)
                 {
-                    if (GameManager.CurrGameType == GameManager.GameTypeEnum.Game)
+                    if (GameManager.CurrGameType == GameManager.GameTypeEnum.Normal)
                     {
                         _spawnTextFlag = true;
                     }

@@ -15,6 +15,7 @@ namespace Weltavex
         public float posZLerp = 0.3f;
         public float posXYLerp = 0.5f;
         public float rotLerp = 0.3f;
+        public float shakeStrength = 0.5f;
         public Transform target;
 
         private Transform _cam;
@@ -26,6 +27,7 @@ namespace Weltavex
             switch (status)
             {
                 case GameManager.GameStatusEnum.Idle:
+                    ShakeEndCallback();
                     transform.parent = null;
                     transform.position = Vector3.zero;
                     transform.rotation = Quaternion.identity;
@@ -35,7 +37,7 @@ namespace Weltavex
                     break;
 
                 // On end the rig is parented to the plane at the configured offset, then pulled
-                // onto it. The rotation tween ignores timeScale.
+                // onto it while the camera shakes. The rotation tween ignores timeScale.
                 case GameManager.GameStatusEnum.Ending:
                     transform.parent = PlaneController.Instance.transform;
                     transform.localPosition = new Vector3(0, 0, CameraZ);
@@ -43,6 +45,7 @@ namespace Weltavex
                     
                     transform.DOLocalMoveZ(0, 1.5f);
                     transform.DOLocalRotate(Vector3.zero, 1.5f).SetUpdate(true);
+                    Shake(shakeStrength);
                     break;
             }
         }

@@ -194,6 +194,11 @@ namespace Weltavex
         {
             if (Application.isPlaying)
             {
+                // Every Start has run by the first Update, so InitIdle can reach CurveManager.Instance.
+                if (CurrStatus == GameStatusEnum.Init)
+                {
+                    InitIdle();
+                }
                 if (CurrStatus == GameStatusEnum.Gaming)
                 {
                     if (Progress < 1)

@@ -259,9 +259,7 @@ namespace Weltavex
                 }
 
 
-                // This duration is never positive, so in Update the hold time has always passed
-                // and the fingers return to the middle on the next frame.
-                _guideDuration = -Mathf.Abs(angleDiff) / PlaneController.Instance.rotationSpeed * 0.5f;
+                _guideDuration = Mathf.Abs(angleDiff) / PlaneController.Instance.rotationSpeed * 0.5f;
             }
             else
             {

@@ -93,7 +93,7 @@ namespace Weltavex
 
         private void RefreshText()
         {
-            // Past the last key, nothing more is scheduled.
+            // Past the last key, the guide closes.
             if (_currData.guideStrKey != null && _currData.guideStrKey.Length > 0 && _currData.guideStrKey.Length > _currIndex)
             {
                 hintText.text = I2.Loc.ScriptLocalization.Get(_currData.guideStrKey[_currIndex]);
@@ -107,6 +107,10 @@ namespace Weltavex
                 WTimerManager.AddTimer(time, HideText, this);
 
                 _currIndex++;
+            }
+            else
+            {
+                PlayComplete();
             }
         }
 

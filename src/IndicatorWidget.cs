@@ -64,15 +64,13 @@ namespace Weltavex
             if (_seq == null)
             {
                 _seq = DOTween.Sequence();
+                loadingCG.DOKill();
+                _seq.Append(loadingCG.DOFade(1f, fadeInDuration).SetEase(fadeInEase));
+                _seq.Append(loadingCG.DOFade(0f, fadeOutDuration).SetEase(fadeOutEase));
+                _seq.AppendInterval(hideDuration);
+                _seq.SetLoops(-1);
             }
-
-            // Every Open appends three more steps to the same sequence, so a sequence that has
-            // already been used grows longer each time it is reopened.
-            loadingCG.DOKill();
-            _seq.Append(loadingCG.DOFade(1f, fadeInDuration).SetEase(fadeInEase));
-            _seq.Append(loadingCG.DOFade(0f, fadeOutDuration).SetEase(fadeOutEase));
-            _seq.AppendInterval(hideDuration);
-            _seq.SetLoops(-1).Play();
+            _seq.Play();
 
             _ShowFlag = true;
         }

@@ -295,6 +295,7 @@ namespace Weltavex
 
         static void Init()
         {
+            _AndroidJC = new AndroidJavaClass("com.weltavex.fly.PayPlugin");
             AndroidNativeSettings.Instance.base64EncodedPublicKey = "YOUR_BASE64_ENCODED_PUBLIC_KEY";
 
             AndroidInAppPurchaseManager.Client.AddProduct("com.weltavex.fly.zen6");

@@ -144,7 +144,7 @@ namespace Weltavex
             }
             else
             {
-                KPlatformNew.Login();
+                KPlatformNew.Login(null);
             }
         }
 

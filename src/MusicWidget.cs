@@ -176,18 +176,17 @@ namespace Weltavex
 
 		/// <summary>
 		/// One shared flag controls playback. While something plays, clicking any track stops the
-		/// music and resets only the clicked item's visuals, not necessarily those of the track
-		/// that was playing.
+		/// music and resets the visuals of the track that was playing.
 		/// </summary>
 		void MusicBtnClicked(MusicItem item)
 		{
 			if (_playFlag)
 			{
 				AudioManager.StopMusicInUI();
-				item.normalIcon.DOFade(1f, 1f);
-				item.playIcon.DOFade(0f, 1f);
-				item.musicBtn.transform.DOKill();
-				item.musicBtn.transform.localEulerAngles = Vector3.zero;
+				_playMusicItem.normalIcon.DOFade(1f, 1f);
+				_playMusicItem.playIcon.DOFade(0f, 1f);
+				_playMusicItem.musicBtn.transform.DOKill();
+				_playMusicItem.musicBtn.transform.localEulerAngles = Vector3.zero;
 			}
 			else
 			{

@@ -197,8 +197,8 @@ namespace Weltavex
             switch (status)
             {
                 case GameManager.GameStatusEnum.Idle:
-                    // Blur is only switched on here for GOOD quality. Gaming always turns it off.
-                    if (KQuality.Quality == KQuality.QualityEnum.GOOD)
+                    // Blur is only switched on here for High quality. Gaming always turns it off.
+                    if (KQuality.Quality == KQuality.QualityEnum.High)
                     {
                         _blurBehind.enabled = true;
                     }
@@ -275,7 +275,7 @@ namespace Weltavex
 
         private void QualityChangeHandler(KQuality.QualityEnum quality)
         {
-            if (quality == KQuality.QualityEnum.GOOD)
+            if (quality == KQuality.QualityEnum.High)
             {
                 _fxPro.enabled = true;
                 _blurBehind.enabled = true;

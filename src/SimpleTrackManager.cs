@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 namespace Weltavex
@@ -18,7 +19,10 @@ namespace Weltavex
 
         private void FadeTrack(float value, float duration)
         {
-
+            for (int i = 0; i < _sourceArr.Length; i++)
+            {
+                _sourceArr[i].DOFade(value, duration);
+            }
         }
 
         private void Init()

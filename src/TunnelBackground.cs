@@ -82,8 +82,8 @@ namespace Weltavex
         {
             switch (status)
             {
-                case GameManager.GameStatusEnum.PreGame:
-                    // Entering PreGame returns every ring and ghost to the pool and restarts
+                case GameManager.GameStatusEnum.Idle:
+                    // Entering Idle returns every ring and ghost to the pool and restarts
                     // spawning from z = 0.
                     Reset();
                     break;
