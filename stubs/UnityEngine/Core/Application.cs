@@ -1,0 +1,37 @@
+// Stand-in for UnityEngine.Application: a player (not the editor) that is playing; Quit saves the prefs.
+using System;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static bool isMobilePlatform { get; set; }
+        public static bool isEditor { get; set; }
+        public static bool isPlaying { get; set; }
+        public static int targetFrameRate { get; set; }
+
+        static Application()
+        {
+            Reset();
+        }
+
+        public static void OpenURL(string url)
+        {
+            Console.Out.WriteLine("OpenURL " + url);
+        }
+
+        public static void Quit()
+        {
+            PlayerPrefs.Save();
+            EngineHost.QuitRequested = true;
+        }
+
+        internal static void Reset()
+        {
+            isMobilePlatform = false;
+            isEditor = false;
+            isPlaying = true;
+            targetFrameRate = -1;
+        }
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.Time: simulated time that advances with the host's frames.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private static float _DeltaTime;
+        internal static bool inFixedStep;
+
+        public static float timeScale = 1f;
+        public static float fixedDeltaTime = 0.02f;
+
+        public static float deltaTime
+        {
+            get { return inFixedStep ? fixedDeltaTime : _DeltaTime; }
+        }
+
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static int frameCount { get; private set; }
+
+        internal static void BeginFrame(float dt)
+        {
+            unscaledDeltaTime = dt;
+            _DeltaTime = dt * timeScale;
+            time += _DeltaTime;
+            unscaledTime += dt;
+            realtimeSinceStartup += dt;
+            frameCount++;
+        }
+
+        internal static void Reset()
+        {
+            _DeltaTime = 0f;
+            inFixedStep = false;
+            timeScale = 1f;
+            fixedDeltaTime = 0.02f;
+            unscaledDeltaTime = 0f;
+            time = 0f;
+            unscaledTime = 0f;
+            realtimeSinceStartup = 0f;
+            frameCount = 0;
+        }
+    }
+}

@@ -1,0 +1,162 @@
+// Stand-in for UnityEngine.UI's controls (Selectable, Button, Toggle, ToggleGroup, Slider); the host taps them.
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable = true;
+
+        // Host: whether a tap reaches this control: it is active and enabled, interactable, and every
+        // CanvasGroup above it is interactable and lets raycasts through.
+        public bool CanTap()
+        {
+            if (!isActiveAndEnabled || !interactable)
+            {
+                return false;
+            }
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && (!group.interactable || !group.blocksRaycasts))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        // Host: taps the control (a button clicks, a toggle flips); false when the tap cannot reach it.
+        public bool Tap()
+        {
+            if (!CanTap())
+            {
+                return false;
+            }
+            OnTap();
+            return true;
+        }
+
+        protected virtual void OnTap()
+        {
+        }
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        protected override void OnTap()
+        {
+            onClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleGroup group;
+        private bool _isOn;
+
+        // Raises onValueChanged only on a change. Turned on, it turns off the others of its active group;
+        // the last one on in a group without allowSwitchOff stays on.
+        public bool isOn
+        {
+            get { return _isOn; }
+            set
+            {
+                if (_isOn == value)
+                {
+                    return;
+                }
+                bool grouped = group != null && group.isActiveAndEnabled;
+                if (!value && grouped && !group.allowSwitchOff && !group.AnyOtherOn(this))
+                {
+                    return;
+                }
+                _isOn = value;
+                if (value && grouped)
+                {
+                    group.TurnOffOthers(this);
+                }
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        protected override void OnTap()
+        {
+            isOn = !isOn;
+        }
+    }
+
+    public class ToggleGroup : MonoBehaviour
+    {
+        public bool allowSwitchOff;
+
+        internal bool AnyOtherOn(Toggle toggle)
+        {
+            foreach (GameObject go in EngineHost.SceneObjects)
+            {
+                Toggle t = go.GetComponent<Toggle>();
+                if (t != null && t != toggle && t.group == this && t.isOn)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        internal void TurnOffOthers(Toggle toggle)
+        {
+            foreach (GameObject go in EngineHost.SceneObjects)
+            {
+                Toggle t = go.GetComponent<Toggle>();
+                if (t != null && t != toggle && t.group == this)
+                {
+                    t.isOn = false;
+                }
+            }
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        public SliderEvent onValueChanged = new SliderEvent();
+        public float minValue;
+        public float maxValue = 1f;
+        public bool wholeNumbers;
+        private float _value;
+
+        // Clamped to minValue..maxValue (rounded with wholeNumbers); onValueChanged only on a change.
+        public float value
+        {
+            get { return _value; }
+            set
+            {
+                float v = Mathf.Clamp(value, minValue, maxValue);
+                if (wholeNumbers)
+                {
+                    v = Mathf.Round(v);
+                }
+                if (v == _value)
+                {
+                    return;
+                }
+                _value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+}
