@@ -10,7 +10,7 @@ namespace DG.Tweening
     public delegate void DOSetter<in T>(T value);
 
     // Unset (what a serialized field holds before it is set) plays as the default, OutQuad.
-    public enum Ease { Unset, Linear, InQuad, OutQuad, InCubic, InOutCubic, OutSine, InOutBounce }
+    public enum Ease { Unset, Linear, InQuad, OutQuad, InCubic, InOutCubic, OutSine, InOutSine, InOutBounce }
 
     public enum LoopType { Restart, Incremental }
 
@@ -136,6 +136,8 @@ namespace DG.Tweening
                     return t < 0.5f ? 4f * t * t * t : 1f - (2f - 2f * t) * (2f - 2f * t) * (2f - 2f * t) * 0.5f;
                 case Ease.OutSine:
                     return Mathf.Sin(t * Mathf.PI * 0.5f);
+                case Ease.InOutSine:
+                    return (1f - Mathf.Cos(t * Mathf.PI)) * 0.5f;
                 case Ease.InOutBounce:
                     return t < 0.5f ? (1f - OutBounce(1f - 2f * t)) * 0.5f : (1f + OutBounce(2f * t - 1f)) * 0.5f;
                 default:

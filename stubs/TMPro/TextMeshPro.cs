@@ -11,7 +11,7 @@ namespace TMPro
         [SerializeField]
         private string _text = string.Empty;
         [SerializeField]
-        private Color _color = Color.white;
+        private float _alpha = 1;
 
         public string text
         {
@@ -19,16 +19,10 @@ namespace TMPro
             set { _text = value == null ? string.Empty : value; }
         }
 
-        public Color color
-        {
-            get { return _color; }
-            set { _color = value; }
-        }
-
         public float alpha
         {
-            get { return _color.a; }
-            set { _color.a = value; }
+            get { return _alpha; }
+            set { _alpha = value; }
         }
     }
 }

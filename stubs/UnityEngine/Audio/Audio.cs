@@ -10,12 +10,12 @@ namespace UnityEngine
             get { return _length; }
         }
 
-        // Host: a silent clip of the given length in seconds.
-        public static AudioClip Create(string name, float length)
+        // A silent clip lengthSamples / frequency seconds long.
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             AudioClip clip = new AudioClip();
             clip.name = name;
-            clip._length = length;
+            clip._length = (float)lengthSamples / frequency;
             return clip;
         }
     }

@@ -73,9 +73,6 @@ namespace UnityEngine
             dt.localPosition = st.localPosition;
             dt.localRotation = st.localRotation;
             dt.localScale = st.localScale;
-            dt.anchorMin = st.anchorMin;
-            dt.anchorMax = st.anchorMax;
-            dt.pivot = st.pivot;
             dt.sizeDelta = st.sizeDelta;
             foreach (Component c in src._components)
             {

@@ -22,34 +22,14 @@ namespace UnityEngine
             LogSink(Text(message));
         }
 
-        public static void Log(object message, Object context)
-        {
-            LogSink(Text(message));
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            LogSink(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             LogSink("Warning: " + Text(message));
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
         public static void LogError(object message)
         {
             LogSink("Error: " + Text(message));
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         public static void LogException(Exception exception)

@@ -76,11 +76,6 @@ namespace UnityEngine
             return _Axes.TryGetValue(axisName, out v) ? v : 0f;
         }
 
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
-        }
-
         public static void PressKey(KeyCode key)
         {
             _KeysDown.Add(key);

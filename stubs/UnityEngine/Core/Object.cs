@@ -16,7 +16,7 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public int GetInstanceID()
+        internal int GetInstanceID()
         {
             if (_instanceId == 0)
             {
@@ -85,11 +85,6 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t)
         {
             Lifecycle.Destroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            Lifecycle.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

@@ -32,11 +32,6 @@ namespace UnityEngine
             get { return Encoding.UTF8.GetString(_bytes); }
         }
 
-        public byte[] bytes
-        {
-            get { return _bytes; }
-        }
-
         public override string ToString()
         {
             return text;

@@ -5,9 +5,6 @@ namespace UnityEngine
 {
     public class AsyncOperation
     {
-        public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; }
     }
 }
 
@@ -23,9 +20,7 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             EngineHost.RequestLoad(sceneName);
-            AsyncOperation op = new AsyncOperation();
-            op.allowSceneActivation = true;
-            return op;
+            return new AsyncOperation();
         }
     }
 }

@@ -1,6 +1,11 @@
 // Stand-in for UnityEngine.EventSystems: the pointer data and the handlers the scripts implement; the host calls them.
 namespace UnityEngine.EventSystems
 {
+    // The scene's event system: the host delivers taps and drags itself, so it does nothing here.
+    public class EventSystem : MonoBehaviour
+    {
+    }
+
     public class PointerEventData
     {
         public Vector2 position;

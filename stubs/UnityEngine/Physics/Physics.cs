@@ -7,6 +7,11 @@ namespace UnityEngine
         public bool isTrigger;
     }
 
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+    }
+
     public class Collision
     {
         public Collider collider;
@@ -19,6 +24,8 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
+        public bool isKinematic;
+
         public void MovePosition(Vector3 position)
         {
             transform.position = position;

@@ -129,10 +129,24 @@ namespace UnityEngine
     {
     }
 
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+        }
+    }
+
     public class Sprite : Object
     {
         // In pixels; SetNativeSize gives an Image this size.
-        public Rect rect = new Rect(0f, 0f, 100f, 100f);
+        public Rect rect;
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            Sprite sprite = new Sprite();
+            sprite.rect = rect;
+            return sprite;
+        }
     }
 
     public static class RenderSettings
