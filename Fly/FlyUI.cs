@@ -146,6 +146,7 @@ namespace Fly
             WTouchStick stick = stickGo.AddComponent<WTouchStick>();
             stick.knob = (RectTransform)Kit.Image(stickGo, "Knob").transform;
             stick.radius = 100f;
+            stickGo.AddComponent<KUGUIButton>();
 
             GameWidget w = go.AddComponent<GameWidget>();
             w.exitBtn = exitBtn;
@@ -187,9 +188,9 @@ namespace Fly
             List<CanvasGroup> bookmarks = new List<CanvasGroup>();
             foreach (string theme in new[] { "Void", "Tunnel", "DeepSea", "EX" })
             {
-                GameObject mark = Kit.Child(marks, "Bookmark" + theme);
+                GameObject mark = Kit.Child(marks, "Mark" + theme);
                 bookmarks.Add(Kit.Group(mark, true));
-                Kit.Button(mark, theme);
+                Kit.Button(mark, "Bookmark" + theme);
             }
             Button video = Kit.Button(go, "Video", "");
             GameObject guide = Kit.Inactive(Kit.Child(go, "BookGuide"));
@@ -229,6 +230,8 @@ namespace Fly
             Kit.Animator(start.gameObject);
             RectTransform buy = Mask(go, "BuyMask", "Buy", false);
             RectTransform video = Mask(go, "VideoMask", "Video", false);
+            buy.gameObject.AddComponent<Overlay>().over = new[] { start.gameObject };
+            video.gameObject.AddComponent<Overlay>().over = new[] { start.gameObject };
             RectTransform wx = Mask(go, "WXMask", "WX", true);
             RectTransform zfb = Mask(go, "ZFBMask", "ZFB", true);
 
@@ -404,8 +407,8 @@ namespace Fly
             Text text = Kit.Text(go, "GuideText", "");
             GuideWidget w = go.AddComponent<GuideWidget>();
             w.hintText = text;
-            w.touchGuideData = Guide(new[] { "Guide/Touch1", "Guide/Touch2", "Guide/Touch3" }, new[] { 2f, 4f, 6f });
-            w.gyroGuideData = Guide(new[] { "Guide/Gyro1", "Guide/Gyro2" }, new[] { 2f, 4f });
+            w.touchGuideData = Guide(new[] { "Guide/TouchHold", "Guide/TouchClimb", "Guide/TouchRoll" }, new[] { 3f, 6f, 9f });
+            w.gyroGuideData = Guide(new[] { "Guide/GyroHold", "Guide/GyroTilt" }, new[] { 3f, 6f });
             // The game's own GameWidget holds the button that opens it.
             Button open = FindRoot("Canvas").Find("GameWidget/Guide").GetComponent<Button>();
             open.onClick.AddListener(w.Open);

@@ -120,7 +120,7 @@ namespace Fly
             }
             catch (Exception e)
             {
-                Print("error: " + e.GetType().Name + ": " + e.Message);
+                Print("error: " + e.GetType().Name + ": " + e.Message + Where(e));
             }
             finally
             {
@@ -129,6 +129,17 @@ namespace Fly
             string text = _out.ToString();
             _out = outer;
             return text;
+        }
+
+        private static string Where(Exception e)
+        {
+            System.Diagnostics.StackFrame[] frames = new System.Diagnostics.StackTrace(e).GetFrames();
+            if (frames.Length == 0 || frames[0].GetMethod() == null)
+            {
+                return "";
+            }
+            System.Reflection.MethodBase m = frames[0].GetMethod();
+            return " (in " + (m.DeclaringType != null ? m.DeclaringType.Name + "." : "") + m.Name + ")";
         }
 
         private void Print(string line)
@@ -391,7 +402,15 @@ namespace Fly
             }
             else
             {
-                Print("cannot reach " + Names.ShortPath(all[0].gameObject) + ": " + Names.Blocked(all[0].gameObject));
+                List<string> reasons = new List<string>();
+                foreach (Selectable s in all)
+                {
+                    if (reasons.Count < 3)
+                    {
+                        reasons.Add(all.Count > 1 ? Names.ShortPath(s.gameObject) + ": " + Names.Blocked(s.gameObject) : Names.Blocked(s.gameObject));
+                    }
+                }
+                Print("cannot reach " + name + ": " + string.Join("; ", reasons));
             }
             return null;
         }
@@ -524,6 +543,11 @@ namespace Fly
                 if (_stick != null)
                 {
                     _stick.OnPointerDown(Pointer(_touchDown0));
+                    KUGUIButton press = _stick.GetComponent<KUGUIButton>();
+                    if (press != null)
+                    {
+                        press.OnPointerDown(Pointer(_touchDown0));
+                    }
                 }
                 _touchHeld = true;
                 EngineHost.Step();
@@ -552,6 +576,11 @@ namespace Fly
             if (_stick != null)
             {
                 _stick.OnPointerUp(Pointer(_touchPos0));
+                KUGUIButton press = _stick.GetComponent<KUGUIButton>();
+                if (press != null)
+                {
+                    press.OnPointerUp(Pointer(_touchPos0));
+                }
                 _stick = null;
             }
             _touchHeld = false;

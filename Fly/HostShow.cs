@@ -95,6 +95,7 @@ namespace Fly
                 .Append(", pieces ").Append(PiecesManager.UnlockedPieceCount).Append("/").Append(PiecesManager.PieceCount)
                 .Append(", zen ").Append(GameManager.ZenUnlockFlag ? "unlocked" : "locked").AppendLine();
             ShowMusic(sb);
+            ShowWorld(sb);
 
             PlaneController plane = PlaneController.Instance;
             if (plane != null)
@@ -133,6 +134,45 @@ namespace Fly
                     sb.Append("ahead: ").AppendLine(string.Join("; ", ahead));
                 }
             }
+        }
+
+        /// <summary>
+        /// Fog, the world's bend, and the tunnel's rings and ghost planes.
+        /// </summary>
+        private static void ShowWorld(StringBuilder sb)
+        {
+            sb.Append("world: fog ").Append(F(RenderSettings.fogStartDistance)).Append("..").Append(F(RenderSettings.fogEndDistance));
+            if (VacuumShaders.CurvedWorld.CurvedWorld_Controller.get != null)
+            {
+                sb.Append(", bend ").Append(V2(VacuumShaders.CurvedWorld.CurvedWorld_Controller.get.GetBend()));
+            }
+            int rings = 0, ghosts = 0;
+            foreach (GameObject go in EngineHost.SceneObjects)
+            {
+                if (go.name == "ringParent" && go.transform.parent == null && go.activeInHierarchy)
+                {
+                    for (int i = 0; i < go.transform.childCount; i++)
+                    {
+                        GameObject child = go.transform.GetChild(i).gameObject;
+                        if (child.activeSelf)
+                        {
+                            if (child.GetComponent<GhostPlaneMove>() != null)
+                            {
+                                ghosts++;
+                            }
+                            else
+                            {
+                                rings++;
+                            }
+                        }
+                    }
+                }
+            }
+            if (rings + ghosts > 0)
+            {
+                sb.Append(", tunnel rings ").Append(rings).Append(", ghost planes ").Append(ghosts);
+            }
+            sb.AppendLine();
         }
 
         private static void ShowMusic(StringBuilder sb)

@@ -31,7 +31,11 @@ namespace Fly
             _Roots.Clear();
             foreach (GameObject go in roots)
             {
-                go.SetActive(true);
+                // A root of a build that failed half-way may have been destroyed since.
+                if (go != null)
+                {
+                    go.SetActive(true);
+                }
             }
         }
 
@@ -47,11 +51,6 @@ namespace Fly
             GameObject go = Child(parent, name);
             go.transform.localPosition = localPos;
             return go;
-        }
-
-        public static T Add<T>(GameObject go) where T : Component
-        {
-            return go.AddComponent<T>();
         }
 
         public static GameObject Inactive(GameObject go)

@@ -137,6 +137,42 @@ namespace Fly
         /// </summary>
         public static string Blocked(GameObject go)
         {
+            string why = BlockedInGroups(go);
+            if (why != null)
+            {
+                return why;
+            }
+            foreach (GameObject other in EngineHost.SceneObjects)
+            {
+                Overlay overlay = other.GetComponent<Overlay>();
+                if (overlay != null && overlay.over != null && BlockedInGroups(other) == null)
+                {
+                    foreach (GameObject covered in overlay.over)
+                    {
+                        if (covered != null && Under(go.transform, covered.transform))
+                        {
+                            return go.name + " is covered by " + other.name;
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+
+        private static bool Under(Transform t, Transform ancestor)
+        {
+            for (; t != null; t = t.parent)
+            {
+                if (t == ancestor)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static string BlockedInGroups(GameObject go)
+        {
             if (!go.activeInHierarchy)
             {
                 return go.name + " is hidden";

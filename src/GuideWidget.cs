@@ -78,7 +78,7 @@ namespace Weltavex
 
         private void HideText(WSimpleBundle bundle)
         {
-            hintText.DOFade(0, 0.3f).OnComplete(RefreshText);
+            hintText.DOFade(0, 0.3f).SetUpdate(true).OnComplete(RefreshText);
         }
 
         private void OpenComplete()
@@ -97,14 +97,14 @@ namespace Weltavex
             if (_currData.guideStrKey != null && _currData.guideStrKey.Length > 0 && _currData.guideStrKey.Length > _currIndex)
             {
                 hintText.text = I2.Loc.ScriptLocalization.Get(_currData.guideStrKey[_currIndex]);
-                hintText.DOFade(1, 0.3f);
+                hintText.DOFade(1, 0.3f).SetUpdate(true);
 
                 float time = _currData.guideStrDuration[_currIndex];
                 if (_currIndex > 0)
                 {
                     time -= _currData.guideStrDuration[_currIndex-1];
                 }
-                WTimerManager.AddTimer(time, HideText, this);
+                WTimerManager.AddTimer(time, HideText, this, true);
 
                 _currIndex++;
             }

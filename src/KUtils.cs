@@ -12,32 +12,9 @@ namespace Weltavex
         /// </summary>
         public static Vector3 RGBToHSV(this Color color)
         {
-            float max = Mathf.Max(color.r, Mathf.Max(color.g, color.b));
-            float min = Mathf.Min(color.r, Mathf.Min(color.g, color.b));
-            float delta = max - min;
-            float h = 0;
-            if (delta > 0)
-            {
-                if (max == color.r)
-                {
-                    h = (color.g - color.b) / delta;
-                }
-                else if (max == color.g)
-                {
-                    h = 2f + (color.b - color.r) / delta;
-                }
-                else
-                {
-                    h = 4f + (color.r - color.g) / delta;
-                }
-                h /= 6f;
-                if (h < 0)
-                {
-                    h += 1f;
-                }
-            }
-            float s = max > 0 ? delta / max : 0;
-            return new Vector3(h, s, max);
+            float h, s, v;
+            Color.RGBToHSV(color, out h, out s, out v);
+            return new Vector3(h, s, v);
         }
 
         /// <summary>

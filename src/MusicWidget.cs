@@ -246,7 +246,7 @@ namespace Weltavex
 				// dimmed and non-interactive.
 				if (_itemList[ix].theme == GameManager.ThemeEnum.EX)
 					_itemList[ix].go.SetActive(unlockedFlag);
-				CanvasGroup cg = _itemList[ix].go.GetComponentInChildren<CanvasGroup>();
+				CanvasGroup cg = _itemList[ix].go.GetComponentInChildren<CanvasGroup>(true);
 				cg.interactable = unlockedFlag;
 				_itemList[ix].itemList[0].border.SetActive(unlockedFlag);
 				_itemList[ix].itemList[1].border.SetActive(unlockedFlag);
