@@ -1,3 +1,4 @@
+using Fly;
 using UnityEngine;
 using Weltavex;
 using Xunit;
@@ -7,15 +8,27 @@ namespace Tests
     public class StartTests
     {
         [Fact]
-        public void SplashLoadsFlyAndSettlesInIdleWithTheHintClosedByATap()
+        public void SplashLoadsFlyAndSettlesInIdleWithTheHintClosedByATapAfterTwoSeconds()
         {
-            var host = World.Start("Splash");
-            World.Run(host, "wait 6");
-            Assert.Equal("Fly", EngineHost.CurrentScene);
-            Assert.Equal(GameManager.GameStatusEnum.Idle, GameManager.CurrStatus);
+            Host host = World.Start("Splash");
+            while (EngineHost.CurrentScene != "Fly" && Time.unscaledTime < 10)
+            {
+                EngineHost.Step();
+            }
+            World.Run(host, "wait 1", "click Hint", "wait 1");
+            Assert.Contains("[HintWidget] [Hint \"", host.Show());
+            World.Run(host, "wait 0.5", "click Hint", "wait 1");
             string screen = host.Show();
-            Assert.Contains("0.0KM", screen);
+            Assert.DoesNotContain("[HintWidget]", screen);
+            Assert.Contains("[MainWidget] [MainWidget/Start]", screen);
+            Assert.Contains("\"0.0KM\"", screen);
+            Assert.Equal(GameManager.GameStatusEnum.Idle, GameManager.CurrStatus);
+            Assert.Equal(1, PlayerPrefs.GetInt("HintShowFlag", 0));
             Assert.Empty(EngineHost.Exceptions);
+
+            host = World.Restart(host, "Fly");
+            World.Run(host, "wait 1");
+            Assert.DoesNotContain("[HintWidget]", host.Show());
         }
     }
 }
