@@ -118,8 +118,7 @@ namespace Weltavex
             // Setting Null makes ChangeTheme show the book right away on open instead of hiding it
             // first and showing it when the fade ends.
             _lastTheme = GameManager.ThemeEnum.Null;
-            // The default "0" gives DateTime tick 0, whose Day is 1, so a first open counts as a
-            // new day unless today is the 1st.
+            // The default "0" gives DateTime tick 0 (year 1), so a first open counts as a new day.
             string date = PlayerPrefs.GetString("PieceVideoTrick", "0");
             _lastVideoDate = new DateTime(KUtils.ToLong(date));
             if (_lastVideoDate.Date != DateTime.Now.Date)
