@@ -1,15 +1,15 @@
 // Stand-in for the engine's player loop: scenes, frames and messages, driven by the host (see notes/HOSTAPI.md).
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
     public static class EngineHost
     {
-        private const float FixedStep = 0.02f;
         private static readonly Dictionary<string, Action> _Builders = new Dictionary<string, Action>();
         private static readonly List<Exception> _Exceptions = new List<Exception>();
+        // The frame loop's components, taken at the frame's start; those added during the frame wait for the next.
+        private static readonly List<Component> _Frame = new List<Component>();
         private static string _CurrentScene;
         private static string _PendingScene;
         private static double _FixedAccumulator;
@@ -92,32 +92,33 @@ namespace UnityEngine
             float dt = Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 30f;
             Time.BeginFrame(dt);
             Lifecycle.InFrame = true;
+            _Frame.AddRange(Lifecycle.Looping);
             try
             {
-                Component[] comps = Lifecycle.Looping.ToArray();
-                foreach (Component c in comps)
+                foreach (Component c in _Frame)
                 {
                     EnsureStarted(c);
                 }
                 _FixedAccumulator += Time.deltaTime;
-                while (_FixedAccumulator >= FixedStep - 1e-6)
+                while (_FixedAccumulator >= Time.FixedDeltaTime - 1e-6)
                 {
-                    _FixedAccumulator -= FixedStep;
+                    _FixedAccumulator -= Time.FixedDeltaTime;
                     Time.inFixedStep = true;
-                    RunPhase(comps, 0);
+                    RunPhase(i => i.FixedUpdate);
                     Time.inFixedStep = false;
                     Lifecycle.FlushDestroy();
                 }
-                RunPhase(comps, 1);
+                RunPhase(i => i.Update);
                 Lifecycle.FlushDestroy();
-                RunPhase(comps, 2);
+                RunPhase(i => i.LateUpdate);
                 Lifecycle.FlushDestroy();
                 GUI.BeginFrame();
-                RunPhase(comps, 3);
+                RunPhase(i => i.OnGUI);
                 Lifecycle.FlushDestroy();
             }
             finally
             {
+                _Frame.Clear();
                 Time.inFixedStep = false;
                 Lifecycle.InFrame = false;
             }
@@ -133,22 +134,21 @@ namespace UnityEngine
             }
         }
 
-        private static void RunPhase(Component[] comps, int phase)
+        // Calls one frame-loop method on each component of the frame that has it and takes part, starting it first if due.
+        private static void RunPhase(Func<LifecycleInfo, Action<Component>> method)
         {
-            foreach (Component c in comps)
+            foreach (Component c in _Frame)
             {
-                LifecycleInfo info = c._info;
-                Action<Component> m = phase == 0 ? info.FixedUpdate : phase == 1 ? info.Update : phase == 2 ? info.LateUpdate : info.OnGUI;
-                if (m == null || !Lifecycle.Participates(c))
+                Action<Component> m = method(c._info);
+                if (m == null)
                 {
                     continue;
                 }
                 EnsureStarted(c);
-                if (c._destroyed || !Lifecycle.Participates(c))
+                if (Lifecycle.Participates(c))
                 {
-                    continue;
+                    Lifecycle.Call(m, c);
                 }
-                Lifecycle.Call(m, c);
             }
         }
 
@@ -233,7 +233,6 @@ namespace UnityEngine
             }
             Lifecycle.AllObjects.Clear();
             Lifecycle.Looping.Clear();
-            Lifecycle.Reset();
             _PendingScene = null;
             _CurrentScene = null;
             _FixedAccumulator = 0;

@@ -13,7 +13,7 @@ namespace UnityEngine
         private static readonly Dictionary<Type, FieldInfo[]> _Fields = new Dictionary<Type, FieldInfo[]>();
         private static readonly Assembly _EngineAssembly = typeof(Object).Assembly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, bool setPose, Vector3 pos, Quaternion rot)
+        internal static Object Instantiate(Object original)
         {
             if (ReferenceEquals(original, null) || original._destroyed)
             {
@@ -36,25 +36,12 @@ namespace UnityEngine
                 }
             }
             copy.name = go.name + "(Clone)";
+            // The copy is a root that keeps the original's pose in the world.
             Transform t = copy._transform;
             Transform o = go._transform;
-            if (setPose)
-            {
-                t.SetParent(parent, false);
-                t.position = pos;
-                t.rotation = rot;
-            }
-            else if (parent != null && !worldStays)
-            {
-                t.SetParent(parent, false);
-            }
-            else
-            {
-                t.position = o.position;
-                t.rotation = o.rotation;
-                t.localScale = o.lossyScale;
-                t.SetParent(parent, true);
-            }
+            t.position = o.position;
+            t.rotation = o.rotation;
+            t.localScale = o.lossyScale;
             Lifecycle.Reconcile(copy);
             return map[original] as Object;
         }

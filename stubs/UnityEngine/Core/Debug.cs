@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static Action<string> LogSink = DefaultSink;
-
-        private static void DefaultSink(string line)
+        private static void Write(string line)
         {
             Console.Out.WriteLine(line);
         }
@@ -19,22 +17,22 @@ namespace UnityEngine
 
         public static void Log(object message)
         {
-            LogSink(Text(message));
+            Write(Text(message));
         }
 
         public static void LogWarning(object message)
         {
-            LogSink("Warning: " + Text(message));
+            Write("Warning: " + Text(message));
         }
 
         public static void LogError(object message)
         {
-            LogSink("Error: " + Text(message));
+            Write("Error: " + Text(message));
         }
 
         public static void LogException(Exception exception)
         {
-            LogSink("Exception: " + exception);
+            Write("Exception: " + exception);
         }
     }
 }

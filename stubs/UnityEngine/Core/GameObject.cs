@@ -84,11 +84,6 @@ namespace UnityEngine
             Lifecycle.Reconcile(this);
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -133,11 +128,6 @@ namespace UnityEngine
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy)
@@ -168,22 +158,11 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
-            GetComponentsInChildren(includeInactive, list);
-            return list.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            results.Clear();
-            GetComponentsInChildren(false, results);
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
             if (includeInactive || activeInHierarchy)
             {
-                CollectInChildren(includeInactive, results);
+                CollectInChildren(includeInactive, list);
             }
+            return list.ToArray();
         }
 
         private void CollectInChildren<T>(bool includeInactive, List<T> results)
@@ -228,14 +207,9 @@ namespace UnityEngine
             return null;
         }
 
-        public void SendMessage(string methodName)
-        {
-            Lifecycle.SendMessage(this, methodName, null, false);
-        }
-
         public void SendMessage(string methodName, object value)
         {
-            Lifecycle.SendMessage(this, methodName, value, true);
+            Lifecycle.SendMessage(this, methodName, value);
         }
 
         public static GameObject Find(string name)

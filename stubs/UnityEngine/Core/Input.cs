@@ -61,7 +61,6 @@ namespace UnityEngine
         private static Touch[] _Touches = new Touch[0];
         private static Vector3 _MousePosition;
         private static bool _MouseHeld;
-        private static bool _MouseDown;
         private static bool _MouseUp;
         private static Gyroscope _Gyro = new Gyroscope();
 
@@ -96,11 +95,6 @@ namespace UnityEngine
             get { return _Touches.Length; }
         }
 
-        public static Touch[] touches
-        {
-            get { return (Touch[])_Touches.Clone(); }
-        }
-
         public static Touch GetTouch(int index)
         {
             return _Touches[index];
@@ -109,10 +103,6 @@ namespace UnityEngine
         public static void SetMouse(Vector3 position, bool down)
         {
             _MousePosition = position;
-            if (down && !_MouseHeld)
-            {
-                _MouseDown = true;
-            }
             if (!down && _MouseHeld)
             {
                 _MouseUp = true;
@@ -130,11 +120,6 @@ namespace UnityEngine
             return button == 0 && _MouseHeld;
         }
 
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && _MouseDown;
-        }
-
         public static bool GetMouseButtonUp(int button)
         {
             return button == 0 && _MouseUp;
@@ -149,7 +134,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             _KeysDown.Clear();
-            _MouseDown = false;
             _MouseUp = false;
         }
 

@@ -97,7 +97,6 @@ namespace UnityEngine
         // Components whose type has a frame-loop method.
         internal static readonly List<Component> Looping = new List<Component>();
         private static readonly List<Object> _PendingDestroy = new List<Object>();
-        private static readonly List<KeyValuePair<Object, float>> _DelayedDestroy = new List<KeyValuePair<Object, float>>();
         internal static bool InFrame;
 
         internal static void Register(GameObject go)
@@ -210,17 +209,13 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
             if (ReferenceEquals(obj, null) || obj._destroyed)
             {
                 return;
             }
-            if (delay > 0f)
-            {
-                _DelayedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
-            }
-            else if (InFrame)
+            if (InFrame)
             {
                 if (!_PendingDestroy.Contains(obj))
                 {
@@ -233,17 +228,9 @@ namespace UnityEngine
             }
         }
 
-        // Carries out the destructions asked for during the frame's last phase, and the delayed ones that are due.
+        // Carries out the destructions asked for during the frame's last phase.
         internal static void FlushDestroy()
         {
-            for (int i = _DelayedDestroy.Count - 1; i >= 0; i--)
-            {
-                if (_DelayedDestroy[i].Value <= Time.time)
-                {
-                    _PendingDestroy.Add(_DelayedDestroy[i].Key);
-                    _DelayedDestroy.RemoveAt(i);
-                }
-            }
             while (_PendingDestroy.Count > 0)
             {
                 Object o = _PendingDestroy[0];
@@ -329,7 +316,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendMessage(GameObject go, string methodName, object value, bool hasValue)
+        internal static void SendMessage(GameObject go, string methodName, object value)
         {
             if (!go.activeInHierarchy)
             {
@@ -339,7 +326,7 @@ namespace UnityEngine
             {
                 MethodInfo m = null;
                 object[] args = null;
-                if (hasValue && value != null)
+                if (value != null)
                 {
                     m = LifecycleInfo.FindMethod(c.GetType(), methodName, value.GetType());
                     args = new object[] { value };
@@ -384,7 +371,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             _PendingDestroy.Clear();
-            _DelayedDestroy.Clear();
             InFrame = false;
         }
     }

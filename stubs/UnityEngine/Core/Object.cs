@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static int _NextId = 1;
-        private int _instanceId;
         internal bool _destroyed;
         private string _name = "";
 
@@ -14,15 +12,6 @@ namespace UnityEngine
         {
             get { return _name; }
             set { _name = value; }
-        }
-
-        internal int GetInstanceID()
-        {
-            if (_instanceId == 0)
-            {
-                _instanceId = _NextId++;
-            }
-            return _instanceId;
         }
 
         public override string ToString()
@@ -42,7 +31,7 @@ namespace UnityEngine
 
         public override int GetHashCode()
         {
-            return GetInstanceID();
+            return base.GetHashCode();
         }
 
         private static bool IsAlive(Object o)
@@ -79,12 +68,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Lifecycle.Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Lifecycle.Destroy(obj, t);
+            Lifecycle.Destroy(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -92,54 +76,9 @@ namespace UnityEngine
             Lifecycle.DontDestroyOnLoad(target);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, true, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, true, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Instantiate((Object)original);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
+            return (T)Cloner.Instantiate(original);
         }
     }
 }

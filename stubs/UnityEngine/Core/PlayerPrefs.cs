@@ -111,11 +111,6 @@ namespace UnityEngine
             _Values[key] = value;
         }
 
-        public static int GetInt(string key)
-        {
-            return Get(key, 0);
-        }
-
         public static int GetInt(string key, int defaultValue)
         {
             return Get(key, defaultValue);
@@ -124,11 +119,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Set(key, value);
-        }
-
-        public static float GetFloat(string key)
-        {
-            return Get(key, 0f);
         }
 
         public static float GetFloat(string key, float defaultValue)
@@ -141,11 +131,6 @@ namespace UnityEngine
             Set(key, value);
         }
 
-        public static string GetString(string key)
-        {
-            return Get(key, "");
-        }
-
         public static string GetString(string key, string defaultValue)
         {
             return Get(key, defaultValue);
@@ -154,24 +139,6 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             Set(key, value ?? "");
-        }
-
-        public static bool HasKey(string key)
-        {
-            EnsureLoaded();
-            return _Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            EnsureLoaded();
-            _Values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            EnsureLoaded();
-            _Values.Clear();
         }
 
         // Empties the values in memory; the file is left alone and not read again.

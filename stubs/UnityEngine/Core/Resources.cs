@@ -13,15 +13,6 @@ namespace UnityEngine
     {
         private readonly byte[] _bytes;
 
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            _bytes = Encoding.UTF8.GetBytes(text);
-        }
-
         internal TextAsset(byte[] bytes)
         {
             _bytes = bytes;
@@ -61,11 +52,6 @@ namespace UnityEngine
         private static string Root
         {
             get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
-        }
-
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(TextAsset));
         }
 
         public static T Load<T>(string path) where T : Object

@@ -9,8 +9,6 @@ namespace UnityEngine
         public static int sleepTimeout;
         public static bool autorotateToLandscapeLeft;
         public static bool autorotateToLandscapeRight;
-        public static bool autorotateToPortrait;
-        public static bool autorotateToPortraitUpsideDown;
 
         static Screen()
         {
@@ -25,8 +23,6 @@ namespace UnityEngine
             sleepTimeout = SleepTimeout.SystemSetting;
             autorotateToLandscapeLeft = true;
             autorotateToLandscapeRight = true;
-            autorotateToPortrait = false;
-            autorotateToPortraitUpsideDown = false;
         }
     }
 

@@ -3,15 +3,15 @@ namespace UnityEngine
 {
     public static class Time
     {
+        internal const float FixedDeltaTime = 0.02f;
         private static float _DeltaTime;
         internal static bool inFixedStep;
 
         public static float timeScale = 1f;
-        public static float fixedDeltaTime = 0.02f;
 
         public static float deltaTime
         {
-            get { return inFixedStep ? fixedDeltaTime : _DeltaTime; }
+            get { return inFixedStep ? FixedDeltaTime : _DeltaTime; }
         }
 
         public static float unscaledDeltaTime { get; private set; }
@@ -35,7 +35,6 @@ namespace UnityEngine
             _DeltaTime = 0f;
             inFixedStep = false;
             timeScale = 1f;
-            fixedDeltaTime = 0.02f;
             unscaledDeltaTime = 0f;
             time = 0f;
             unscaledTime = 0f;
