@@ -24,9 +24,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public float time;
         private bool _playing;
@@ -86,7 +84,7 @@ namespace UnityEngine
             {
                 return;
             }
-            time += Time.unscaledDeltaTime * pitch;
+            time += Time.unscaledDeltaTime;
             if (time >= clip.length)
             {
                 if (loop && clip.length > 0f)

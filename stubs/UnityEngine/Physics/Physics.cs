@@ -9,17 +9,11 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 size = Vector3.one;
     }
 
     public class Collision
     {
-        public Collider collider;
-
-        public GameObject gameObject
-        {
-            get { return collider != null ? collider.gameObject : null; }
-        }
+        public GameObject gameObject;
     }
 
     public class Rigidbody : Component
@@ -34,7 +28,5 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point;
-        public Collider collider;
     }
 }

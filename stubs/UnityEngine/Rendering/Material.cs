@@ -5,10 +5,8 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        private static readonly int _ColorId = Shader.PropertyToID("_Color");
         private Dictionary<int, Color> _colors = new Dictionary<int, Color>();
         private Dictionary<int, float> _floats = new Dictionary<int, float>();
-        public Shader shader;
         public Texture mainTexture;
 
         private Material()
@@ -17,13 +15,11 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
             name = shader != null ? shader.name : "";
         }
 
         public Material(Material source)
         {
-            shader = source.shader;
             mainTexture = source.mainTexture;
             _colors = new Dictionary<int, Color>(source._colors);
             _floats = new Dictionary<int, float>(source._floats);
@@ -32,41 +28,26 @@ namespace UnityEngine
 
         public Color color
         {
-            get { return GetColor(_ColorId); }
-            set { SetColor(_ColorId, value); }
+            get { return GetColor("_Color"); }
+            set { SetColor("_Color", value); }
         }
 
         // A colour never set reads white, a float never set 0.
-        public Color GetColor(int nameID)
-        {
-            Color c;
-            return _colors.TryGetValue(nameID, out c) ? c : Color.white;
-        }
-
         public Color GetColor(string name)
         {
-            return GetColor(Shader.PropertyToID(name));
-        }
-
-        public void SetColor(int nameID, Color value)
-        {
-            _colors[nameID] = value;
+            Color c;
+            return _colors.TryGetValue(Shader.PropertyToID(name), out c) ? c : Color.white;
         }
 
         public void SetColor(string name, Color value)
         {
-            SetColor(Shader.PropertyToID(name), value);
-        }
-
-        public float GetFloat(int nameID)
-        {
-            float f;
-            return _floats.TryGetValue(nameID, out f) ? f : 0f;
+            _colors[Shader.PropertyToID(name)] = value;
         }
 
         public float GetFloat(string name)
         {
-            return GetFloat(Shader.PropertyToID(name));
+            float f;
+            return _floats.TryGetValue(Shader.PropertyToID(name), out f) ? f : 0f;
         }
 
         public void SetFloat(int nameID, float value)
@@ -83,7 +64,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         private static readonly Dictionary<string, int> _Ids = new Dictionary<string, int>();
-        private static readonly Dictionary<string, Shader> _Found = new Dictionary<string, Shader>();
 
         // A stable id per property name for the run.
         public static int PropertyToID(string name)
@@ -99,29 +79,16 @@ namespace UnityEngine
 
         public static Shader Find(string name)
         {
-            Shader shader;
-            if (!_Found.TryGetValue(name, out shader))
-            {
-                shader = new Shader();
-                shader.name = name;
-                _Found[name] = shader;
-            }
+            Shader shader = new Shader();
+            shader.name = name;
             return shader;
         }
     }
 
     public class ShaderVariantCollection : Object
     {
-        private bool _warmedUp;
-
-        public bool isWarmedUp
-        {
-            get { return _warmedUp; }
-        }
-
         public void WarmUp()
         {
-            _warmedUp = true;
         }
     }
 
@@ -151,7 +118,6 @@ namespace UnityEngine
 
     public static class RenderSettings
     {
-        public static bool fog;
         public static Color fogColor = Color.gray;
         public static float fogStartDistance;
         public static float fogEndDistance = 300f;

@@ -1,11 +1,10 @@
-// Stand-in for the engine's renderers: nothing is drawn, the materials and the enabled flag are kept.
+// Stand-in for the engine's renderers: nothing is drawn, the materials are kept.
 using System;
 
 namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         [NonSerialized]
         private bool _ownMaterial;

@@ -5,17 +5,14 @@ namespace UnityEngine
 {
     public class Canvas : Behaviour
     {
-        private float _scaleFactor = 1f;
-
-        // Worked out by an enabled CanvasScaler on the same object, as that scaler keeps it.
+        // Worked out by an enabled CanvasScaler on the same object, as that scaler keeps it; 1 without one.
         public float scaleFactor
         {
             get
             {
                 UI.CanvasScaler scaler = GetComponent<UI.CanvasScaler>();
-                return scaler != null && scaler.enabled ? scaler.ScaleFactor() : _scaleFactor;
+                return scaler != null && scaler.enabled ? scaler.ScaleFactor() : 1f;
             }
-            set { _scaleFactor = value; }
         }
     }
 

@@ -6,7 +6,6 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         // Null means the default UI material.
         public Material material;
-        public bool raycastTarget = true;
 
         public RectTransform rectTransform
         {

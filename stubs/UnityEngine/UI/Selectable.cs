@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.UI's controls (Selectable, Button, Toggle, ToggleGroup, Slider); the host taps them.
+using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -7,9 +8,9 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
 
-        // Host: whether a tap reaches this control: it is active and enabled, interactable, and every
-        // CanvasGroup above it is interactable and lets raycasts through.
-        public bool CanTap()
+        // Host: taps the control (a button clicks, a toggle flips). The tap reaches it (true) only when it is active,
+        // enabled and interactable, and every CanvasGroup above it is interactable and lets raycasts through.
+        public bool Tap()
         {
             if (!isActiveAndEnabled || !interactable)
             {
@@ -22,16 +23,6 @@ namespace UnityEngine.UI
                 {
                     return false;
                 }
-            }
-            return true;
-        }
-
-        // Host: taps the control (a button clicks, a toggle flips); false when the tap cannot reach it.
-        public bool Tap()
-        {
-            if (!CanTap())
-            {
-                return false;
             }
             OnTap();
             return true;
@@ -78,14 +69,17 @@ namespace UnityEngine.UI
                     return;
                 }
                 bool grouped = group != null && group.isActiveAndEnabled;
-                if (!value && grouped && !group.allowSwitchOff && !group.AnyOtherOn(this))
+                if (!value && grouped && !group.allowSwitchOff && !group.Others(this).Exists(t => t.isOn))
                 {
                     return;
                 }
                 _isOn = value;
                 if (value && grouped)
                 {
-                    group.TurnOffOthers(this);
+                    foreach (Toggle t in group.Others(this))
+                    {
+                        t.isOn = false;
+                    }
                 }
                 onValueChanged.Invoke(value);
             }
@@ -101,29 +95,19 @@ namespace UnityEngine.UI
     {
         public bool allowSwitchOff;
 
-        internal bool AnyOtherOn(Toggle toggle)
+        // The scene's other toggles in this group.
+        internal List<Toggle> Others(Toggle toggle)
         {
-            foreach (GameObject go in EngineHost.SceneObjects)
-            {
-                Toggle t = go.GetComponent<Toggle>();
-                if (t != null && t != toggle && t.group == this && t.isOn)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        internal void TurnOffOthers(Toggle toggle)
-        {
+            List<Toggle> others = new List<Toggle>();
             foreach (GameObject go in EngineHost.SceneObjects)
             {
                 Toggle t = go.GetComponent<Toggle>();
                 if (t != null && t != toggle && t.group == this)
                 {
-                    t.isOn = false;
+                    others.Add(t);
                 }
             }
+            return others;
         }
     }
 
