@@ -17,9 +17,8 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        // Test switches: an ad is ready only while TestReady is set, and a shown ad ends with TestResult.
+        // Test switch: an ad is ready only while TestReady is set; a shown ad is watched to the end.
         public static bool TestReady;
-        public static ShowResult TestResult = ShowResult.Finished;
 
         private static bool _IsInitialized;
 
@@ -41,7 +40,7 @@ namespace UnityEngine.Advertisements
         // Shows the ad at once; with none ready the callback hears Failed.
         public static void Show(ShowOptions options)
         {
-            ShowResult result = IsReady() ? TestResult : ShowResult.Failed;
+            ShowResult result = IsReady() ? ShowResult.Finished : ShowResult.Failed;
             Debug.Log("Video ad: " + result);
             if (options != null && options.resultCallback != null)
                 options.resultCallback(result);

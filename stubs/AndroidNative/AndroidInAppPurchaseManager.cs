@@ -6,7 +6,6 @@ public enum GooglePurchaseState
 {
     Purchased,
     Canceled,
-    Refunded,
 }
 
 public class GooglePurchaseTemplate

@@ -41,33 +41,27 @@ public class GooglePlayResult
 
 public class GP_AchievementResult : GooglePlayResult
 {
-    public string achievementId;
-
-    public GP_AchievementResult(GP_GamesStatusCodes response, string message, string achievementId) : base(response, message)
+    public GP_AchievementResult(GP_GamesStatusCodes response, string message) : base(response, message)
     {
-        this.achievementId = achievementId;
     }
 }
 
 public class GPAchievement
 {
-    private string _id;
     private string _name;
     private GPAchievementType _type;
     private int _totalSteps;
     internal GPAchievementState _state;
     internal int _currentSteps;
 
-    public GPAchievement(string id, string name, GPAchievementType type, GPAchievementState state, int totalSteps)
+    public GPAchievement(string name, GPAchievementType type, GPAchievementState state, int totalSteps)
     {
-        _id = id;
         _name = name;
         _type = type;
         _state = state;
         _totalSteps = totalSteps;
     }
 
-    public string Id { get { return _id; } }
     public string Name { get { return _name; } }
     public GPAchievementType Type { get { return _type; } }
     public GPAchievementState State { get { return _state; } }
@@ -117,7 +111,7 @@ public class GooglePlayManager
                 string[] fields = lines[i].TrimEnd('\r').Split(',');
                 if (fields.Length < 5)
                     continue;
-                _achievements[fields[0]] = new GPAchievement(fields[0], fields[1],
+                _achievements[fields[0]] = new GPAchievement(fields[1],
                     (GPAchievementType)Enum.Parse(typeof(GPAchievementType), fields[2]),
                     (GPAchievementState)Enum.Parse(typeof(GPAchievementState), fields[3]), int.Parse(fields[4]));
             }
@@ -176,8 +170,8 @@ public class GooglePlayManager
     private void Updated(string id, GPAchievement achievement, string what)
     {
         if (achievement == null)
-            ActionAchievementUpdated(new GP_AchievementResult(GP_GamesStatusCodes.STATUS_ACHIEVEMENT_UNKNOWN, "no achievement " + id, id));
+            ActionAchievementUpdated(new GP_AchievementResult(GP_GamesStatusCodes.STATUS_ACHIEVEMENT_UNKNOWN, "no achievement " + id));
         else
-            ActionAchievementUpdated(new GP_AchievementResult(GP_GamesStatusCodes.STATUS_OK, achievement.Name + " " + what, id));
+            ActionAchievementUpdated(new GP_AchievementResult(GP_GamesStatusCodes.STATUS_OK, achievement.Name + " " + what));
     }
 }

@@ -21,6 +21,8 @@ namespace DG.Tweening
     public static class DOTween
     {
         private static readonly List<Tween> _Tweens = new List<Tween>();
+        // UpdateAll's copy of _Tweens, kept to spare a new array each frame; callbacks may add and remove tweens meanwhile.
+        private static readonly List<Tween> _Updating = new List<Tween>();
         private static DOTweenComponent _Driver;
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
@@ -82,7 +84,9 @@ namespace DG.Tweening
         internal static void UpdateAll()
         {
             _Tweens.RemoveAll(t => !t.active);
-            foreach (Tween t in _Tweens.ToArray())
+            _Updating.Clear();
+            _Updating.AddRange(_Tweens);
+            foreach (Tween t in _Updating)
             {
                 // Tweens start on the frame after the one that made them.
                 if (!t.active || !t.playing || t.createdFrame == Time.frameCount)

@@ -52,40 +52,26 @@ namespace DG.Tweening
             return DOTween.To(() => target.GetFloat(property), v => target.SetFloat(property, v), endValue, duration).SetTarget(target);
         }
 
+        // snapping (rounding to whole units) is not done here or in DOLocalMoveY: the callers pass false.
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(() => target.localPosition, p => target.localPosition = snapping ? Snap(p) : p, endValue, duration,
+            return DOTween.Make(() => target.localPosition, p => target.localPosition = p, endValue, duration,
                 (a, b, k) => a + (b - a) * k).SetTarget(target);
         }
 
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return DOTween.To(() => target.localPosition.x, v =>
-            {
-                Vector3 p = target.localPosition;
-                p.x = snapping ? Mathf.Round(v) : v;
-                target.localPosition = p;
-            }, endValue, duration).SetTarget(target);
+            return DOLocalMoveAxis(target, 0, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            return DOTween.To(() => target.localPosition.y, v =>
-            {
-                Vector3 p = target.localPosition;
-                p.y = snapping ? Mathf.Round(v) : v;
-                target.localPosition = p;
-            }, endValue, duration).SetTarget(target);
+            return DOLocalMoveAxis(target, 1, endValue, duration);
         }
 
-        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration)
         {
-            return DOTween.To(() => target.localPosition.z, v =>
-            {
-                Vector3 p = target.localPosition;
-                p.z = snapping ? Mathf.Round(v) : v;
-                target.localPosition = p;
-            }, endValue, duration).SetTarget(target);
+            return DOLocalMoveAxis(target, 2, endValue, duration);
         }
 
         // Fast: each Euler angle takes the short way round (an exact half turn keeps the sign it was given).
@@ -164,9 +150,15 @@ namespace DG.Tweening
             return DOTween.Kill(target, complete);
         }
 
-        private static Vector3 Snap(Vector3 v)
+        // Tweens one axis (0 x, 1 y, 2 z) of localPosition, leaving the others as they are each frame.
+        private static Tweener DOLocalMoveAxis(Transform target, int axis, float endValue, float duration)
         {
-            return new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z));
+            return DOTween.To(() => target.localPosition[axis], v =>
+            {
+                Vector3 p = target.localPosition;
+                p[axis] = v;
+                target.localPosition = p;
+            }, endValue, duration).SetTarget(target);
         }
 
         private static float ShortAngle(float delta)

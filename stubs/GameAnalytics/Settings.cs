@@ -6,7 +6,6 @@ namespace GameAnalyticsSDK.Setup
 {
     public class Settings : ScriptableObject
     {
-        public List<string> Platforms = new List<string>();
         public List<string> SelectedPlatformStudio = new List<string>();
         public List<string> SelectedPlatformGame = new List<string>();
         public List<string> Build = new List<string>();

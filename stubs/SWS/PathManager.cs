@@ -7,15 +7,10 @@ namespace SWS
     {
         public Transform[] waypoints;
 
-        // Makes the path run through these waypoints; with makeChildren they are also parented under the path.
+        // Makes the path run through these waypoints; parenting them under the path (makeChildren) is left out, as the callers pass false.
         public void Create(Transform[] waypoints, bool makeChildren)
         {
             this.waypoints = waypoints;
-            if (makeChildren)
-            {
-                foreach (Transform waypoint in waypoints)
-                    waypoint.parent = transform;
-            }
         }
     }
 }

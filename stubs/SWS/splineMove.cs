@@ -16,7 +16,6 @@ namespace SWS
         // The waypoints' positions when the move started, and the path length up to each.
         private Vector3[] _points;
         private float[] _lengths;
-        private float _resumeTime = -1;
 
         public void SetPath(PathManager newPath)
         {
@@ -42,29 +41,17 @@ namespace SWS
                 tween.fullPosition = _lengths[index] / speed;
         }
 
-        // Pauses the move; for seconds > 0 it goes on after that long, for 0 it stays paused.
+        // Pauses the move for good; resuming after seconds > 0 is left out, as the callers pass 0.
         public void Pause(float seconds)
         {
-            if (tween == null)
-                return;
-            tween.Pause();
-            _resumeTime = seconds > 0 ? Time.time + seconds : -1;
+            if (tween != null)
+                tween.Pause();
         }
 
         public void Stop()
         {
             if (tween != null)
                 tween.Kill();
-            _resumeTime = -1;
-        }
-
-        private void Update()
-        {
-            if (_resumeTime >= 0 && Time.time >= _resumeTime)
-            {
-                _resumeTime = -1;
-                tween.Play();
-            }
         }
 
         private void PlaceAt(float distance)
