@@ -184,10 +184,7 @@ namespace Fly
 
         private static T Finish<T>(GameObject root) where T : PlaneCollision
         {
-            GameObject channel = Kit.Child(root, "Channel");
-            BoxCollider box = channel.AddComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = new Vector3(2, 2, 1);
+            Trigger(root, "Channel");
             return root.AddComponent<T>();
         }
 
@@ -205,7 +202,7 @@ namespace Fly
         private static Transform Part(GameObject root, string name, float y)
         {
             GameObject part = Kit.Child(root, name, new Vector3(0, y, 0));
-            Body(part, "Body");
+            Trigger(part, "Body").AddComponent<MeshRenderer>();
             return part.transform;
         }
 
@@ -220,22 +217,20 @@ namespace Fly
             {
                 GameObject holder = Kit.Child(root, holderName + i);
                 holder.transform.localEulerAngles = new Vector3(0, 0, 360f / count * i);
-                GameObject piece = Kit.Child(holder, pieceName);
-                BoxCollider box = piece.AddComponent<BoxCollider>();
-                box.isTrigger = true;
-                box.size = new Vector3(20, 2, 1);
-                pieces[i] = piece.transform;
+                pieces[i] = Trigger(holder, pieceName).transform;
             }
             return pieces;
         }
 
-        private static void Body(GameObject part, string name)
+        /// <summary>
+        /// A child with a trigger box; nothing is simulated, so its size does not matter (the
+        /// host sends the plane's triggers).
+        /// </summary>
+        private static GameObject Trigger(GameObject parent, string name)
         {
-            GameObject body = Kit.Child(part, name);
-            BoxCollider box = body.AddComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = new Vector3(20, 2, 1);
-            body.AddComponent<MeshRenderer>();
+            GameObject go = Kit.Child(parent, name);
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            return go;
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 namespace Fly
 {
     /// <summary>
-    /// The Fly scene: the world, then the canvas; every root is activated once all fields are set.
+    /// The Fly scene: the world, then the canvas, whose widgets look up the world's roots.
     /// </summary>
     public static class FlyScene
     {
@@ -9,7 +9,6 @@ namespace Fly
         {
             FlyWorld.Build();
             FlyUI.Build();
-            Kit.ActivateRoots();
         }
     }
 }

@@ -131,7 +131,6 @@ namespace Fly
 
             GameObject song = Kit.Child(go, "Song");
             CanvasGroup songCG = Kit.Group(song, false);
-            songCG.blocksRaycasts = false;
             Image disc = Kit.Image(song, "Disc");
             Image songIcon = Kit.Image(disc.gameObject, "SongIcon");
             Kit.Text(song, "Title", "");
@@ -162,8 +161,7 @@ namespace Fly
         private static RectTransform Finger(GameObject parent, string name)
         {
             GameObject finger = Kit.Child(parent, name);
-            CanvasGroup cg = Kit.Group(finger, false);
-            cg.blocksRaycasts = false;
+            Kit.Group(finger, false);
             Kit.Image(finger, "Light");
             return (RectTransform)finger.transform;
         }
@@ -427,7 +425,6 @@ namespace Fly
             GameObject go = Widget(canvas, "IndicatorWidget");
             GameObject loading = Kit.Child(go, "Loading");
             CanvasGroup loadingCG = Kit.Group(loading, false);
-            loadingCG.blocksRaycasts = false;
             Kit.Image(loading, "Logo");
             IndicatorWidget w = go.AddComponent<IndicatorWidget>();
             w.loadingCG = loadingCG;
@@ -438,8 +435,7 @@ namespace Fly
         private static void BuildHint(GameObject canvas)
         {
             GameObject go = Widget(canvas, "HintWidget");
-            Button hint = Kit.Button(go, "Hint");
-            Kit.Text(hint.gameObject, "Text", "Hold the phone with two hands, a thumb at each side");
+            Kit.Button(go, "Hint", "Hold the phone with two hands, a thumb at each side");
             go.AddComponent<HintWidget>();
         }
 

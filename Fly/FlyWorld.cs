@@ -19,9 +19,7 @@ namespace Fly
         {
             // The camera first: RenderManager's Awake looks for the main camera's effects.
             GameObject rig = Kit.Root("CameraRig");
-            GameObject cam = Kit.Child(rig, "Main Camera", new Vector3(0, 0.6f, -6));
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
+            GameObject cam = Kit.MainCamera(Kit.Child(rig, "Main Camera", new Vector3(0, 0.6f, -6)));
             cam.AddComponent<FxPro>();
             cam.AddComponent<BlurBehind>();
             FollowCamera follow = rig.AddComponent<FollowCamera>();

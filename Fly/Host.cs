@@ -39,10 +39,22 @@ namespace Fly
 
         public static void RegisterScenes()
         {
-            EngineHost.RegisterScene("Splash", SplashScene.Build);
-            EngineHost.RegisterScene("Fly", FlyScene.Build);
-            EngineHost.RegisterScene("Runner", RunnerScene.Build);
-            EngineHost.RegisterScene("Test", TestScene.Build);
+            Register("Splash", SplashScene.Build);
+            Register("Fly", FlyScene.Build);
+            Register("Runner", RunnerScene.Build);
+            Register("Test", TestScene.Build);
+        }
+
+        /// <summary>
+        /// A scene's roots are activated once it is built, all its fields set.
+        /// </summary>
+        private static void Register(string name, Action build)
+        {
+            EngineHost.RegisterScene(name, () =>
+            {
+                build();
+                Kit.ActivateRoots();
+            });
         }
 
         public Host(bool mobile)
@@ -178,7 +190,7 @@ namespace Fly
                     break;
                 case "axis":
                     float h, v;
-                    if (words.Length != 3 || !TryNumber(words[1], out h) || !TryNumber(words[2], out v))
+                    if (!TryNumbers(words, out h, out v))
                     {
                         Print("axis needs the horizontal and vertical values, e.g. axis 0.5 -1");
                         return;
@@ -200,7 +212,7 @@ namespace Fly
                     break;
                 case "tilt":
                     float x, z;
-                    if (words.Length != 3 || !TryNumber(words[1], out x) || !TryNumber(words[2], out z))
+                    if (!TryNumbers(words, out x, out z))
                     {
                         Print("tilt needs the X and Z angles in degrees, e.g. tilt 10 -5");
                         return;
@@ -246,6 +258,16 @@ namespace Fly
         private static bool TryNumber(string s, out float value)
         {
             return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+        }
+
+        /// <summary>
+        /// A command followed by exactly two numbers.
+        /// </summary>
+        private static bool TryNumbers(string[] words, out float a, out float b)
+        {
+            a = 0;
+            b = 0;
+            return words.Length == 3 && TryNumber(words[1], out a) && TryNumber(words[2], out b);
         }
 
         // ---- taps ----
@@ -526,7 +548,7 @@ namespace Fly
         private void Touch(string[] words)
         {
             float y0, y1;
-            if (words.Length != 3 || !TryNumber(words[1], out y0) || !TryNumber(words[2], out y1))
+            if (!TryNumbers(words, out y0, out y1))
             {
                 Print("touch needs two heights in pixels, e.g. touch 100 -50");
                 return;
@@ -651,12 +673,9 @@ namespace Fly
                     Print("cannot pass: " + Names.TypeName(target) + " has no Channel trigger");
                     return;
                 }
-                Transform plane = PlaneController.Instance.transform;
-                plane.position = channel.position;
-                plane.rotation = Quaternion.Euler(0, 0, target.transform.eulerAngles.z);
-                EngineHost.SendTriggerEnter(plane.gameObject, opening);
-                Print("passed " + Names.TypeName(target) + " at z " + plane.position.z.ToString("F1", CultureInfo.InvariantCulture)
-                      + ", score " + GameManager.Score);
+                PlaneController.Instance.transform.rotation = Quaternion.Euler(0, 0, target.transform.eulerAngles.z);
+                string at = HitAt(channel.position, opening);
+                Print("passed " + Names.TypeName(target) + at + ", score " + GameManager.Score);
             }
         }
 
@@ -685,10 +704,8 @@ namespace Fly
                 Print("cannot crash: " + Names.TypeName(target) + " has no body collider");
                 return;
             }
-            Transform plane = PlaneController.Instance.transform;
-            plane.position = body.transform.position;
-            EngineHost.SendTriggerEnter(plane.gameObject, body);
-            Print("crashed into " + Names.TypeName(target) + " at z " + plane.position.z.ToString("F1", CultureInfo.InvariantCulture));
+            string at = HitAt(body.transform.position, body);
+            Print("crashed into " + Names.TypeName(target) + at);
         }
 
         private void Wall()
@@ -711,10 +728,20 @@ namespace Fly
                 Print("cannot touch the wall: no Wall in this scene");
                 return;
             }
+            string at = HitAt(new Vector3(0, 6, PlaneController.Instance.transform.position.z), wall);
+            Print("touched the wall" + at);
+        }
+
+        /// <summary>
+        /// Puts the plane at position, where it meets the collider; returns where it is then, as
+        /// " at z 12.3".
+        /// </summary>
+        private static string HitAt(Vector3 position, Collider c)
+        {
             Transform plane = PlaneController.Instance.transform;
-            plane.position = new Vector3(0, 6, plane.position.z);
-            EngineHost.SendTriggerEnter(plane.gameObject, wall);
-            Print("touched the wall at z " + plane.position.z.ToString("F1", CultureInfo.InvariantCulture));
+            plane.position = position;
+            EngineHost.SendTriggerEnter(plane.gameObject, c);
+            return " at z " + plane.position.z.ToString("F1", CultureInfo.InvariantCulture);
         }
 
         /// <summary>

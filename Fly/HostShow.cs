@@ -306,8 +306,7 @@ namespace Fly
             else if (button != null)
             {
                 string label = "";
-                Text own = go.GetComponent<Text>();
-                Text inner = own != null ? own : go.GetComponentInChildren<Text>();
+                Text inner = text != null ? text : go.GetComponentInChildren<Text>();
                 if (inner != null && inner.text.Length > 0 && inner.color.a > 0.01f)
                 {
                     label = " \"" + inner.text + "\"";

@@ -53,6 +53,16 @@ namespace Fly
             return go;
         }
 
+        /// <summary>
+        /// Makes go the scene's main camera.
+        /// </summary>
+        public static GameObject MainCamera(GameObject go)
+        {
+            go.tag = "MainCamera";
+            go.AddComponent<Camera>();
+            return go;
+        }
+
         public static GameObject Inactive(GameObject go)
         {
             go.SetActive(false);

@@ -11,9 +11,7 @@ namespace Fly
     {
         public static void Build()
         {
-            GameObject cam = Kit.Root("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
+            GameObject cam = Kit.MainCamera(Kit.Root("Main Camera"));
             cam.transform.position = new Vector3(0, 5, -10);
             cam.AddComponent<CurvedWorld_Controller>();
 
@@ -30,8 +28,6 @@ namespace Fly
             car.AddComponent<Rigidbody>();
             Kit.Child(car, "Body").AddComponent<MeshRenderer>();
             car.AddComponent<Runner_Car>();
-
-            Kit.ActivateRoots();
         }
     }
 }

@@ -11,9 +11,7 @@ namespace Fly
     {
         public static void Build()
         {
-            GameObject cam = Kit.Root("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
+            Kit.MainCamera(Kit.Root("Main Camera"));
 
             GameObject canvas = Kit.Root("Canvas");
             canvas.AddComponent<Canvas>();
@@ -26,8 +24,6 @@ namespace Fly
             SplashWidget widget = splash.AddComponent<SplashWidget>();
             widget.childCG = logoCG;
             widget.shaderCollection = new ShaderVariantCollection();
-
-            Kit.ActivateRoots();
         }
     }
 }

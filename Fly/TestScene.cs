@@ -11,9 +11,7 @@ namespace Fly
     {
         public static void Build()
         {
-            GameObject cam = Kit.Root("Main Camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
+            Kit.MainCamera(Kit.Root("Main Camera"));
 
             Kit.Root("Test").AddComponent<Test>();
 
@@ -22,8 +20,6 @@ namespace Fly
             CanvasGroup group = Kit.Group(cg, true);
             Kit.Image(cg, "Box");
             test1.AddComponent<Test1>().cg = group;
-
-            Kit.ActivateRoots();
         }
     }
 }
