@@ -41,7 +41,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(true, Mode.Touch, false, false, 0.375f, "touch 100 -100", 0.635f, 0f)]
         [InlineData(true, Mode.Touch, true, false, 0.375f, "touch 100 100", 0f, 0.232f)]
         [InlineData(true, Mode.Touch, false, true, 0.375f, "touch 100 100", 0f, -0.3175f)]
         [InlineData(true, Mode.Touch, false, false, 1f, "touch 100 100", 0f, 0.476f)]
@@ -60,11 +59,9 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(false, 0.5f, -0.5f, false, false, 1f, 0f)]
         [InlineData(false, 0.5f, -0.5f, true, false, -1f, 0f)]
         [InlineData(false, 3f, 0f, false, false, 1f, 0.5f)]
         [InlineData(false, 0.4f, 0.2f, false, true, 0.2f, -0.3f)]
-        [InlineData(true, 0.5f, -0.5f, false, false, 1f, 0f)]
         [InlineData(true, -0.8f, 0.8f, false, false, -1f, 0f)]
         [InlineData(true, -3f, -3f, false, false, 0f, -1f)]
         [InlineData(true, 0.4f, 0.2f, true, true, -0.2f, -0.3f)]

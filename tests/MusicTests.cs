@@ -18,7 +18,7 @@ namespace Tests
         [Fact]
         public void RoundDrawsEnabledTracksOfUnlockedGroupsShowsTheBannerAndMovesOn()
         {
-            Host host = SettingsTests.Menu();
+            Host host = T2.Menu(1200, false);
             PiecesManager.UnlockPiece("1201");
             AudioManager.GetMusic(MusicEnum.voices).SetEnable(false);
             foreach (AudioManager.Music m in AudioManager.Instance.musicArr)
@@ -42,7 +42,7 @@ namespace Tests
         [Fact]
         public void GalleryPlaysStopsAndTogglesTracksWithRainOnTheExtraGroup()
         {
-            Host host = SettingsTests.Menu();
+            Host host = T2.Menu(1200, false);
             PiecesManager.UnlockPiece("1216");
             World.Run(host, "click Music", "wait 1");
             ParticleSystem rain = MusicWidget.Instance.content.GetChild(3).GetComponentInChildren<ParticleSystem>();
@@ -80,7 +80,7 @@ namespace Tests
         [Fact]
         public void GalleryDimsLockedGroupsHidesTheExtraOneAndKeepsTheLastUnlockedTrackOn()
         {
-            Host host = SettingsTests.Menu();
+            Host host = T2.Menu(1200, false);
             PiecesManager.UnlockPiece("1201");
             Assert.DoesNotContain("error", host.Execute("click Music"));
             World.Run(host, "wait 1", "click Void", "click Voices");

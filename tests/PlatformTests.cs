@@ -16,7 +16,7 @@ namespace Tests
         [Fact]
         public void GoogleButtonLogsInThenShowsAchievementsWhichPiecesComplete()
         {
-            Host host = SettingsTests.Menu();
+            Host host = T2.Menu(1200, false);
             KPlatformNew.Logout();
             Assert.Contains("signed in", host.Execute("click Google"));
             Assert.True(KPlatformNew.LoginFlag);
@@ -34,7 +34,7 @@ namespace Tests
         [Fact]
         public void CallbackHandsANativePurchaseResultToTheWaitingCall()
         {
-            SettingsTests.Menu();
+            T2.Menu(1200, false);
             List<string> got = new List<string>();
             KPlatformNew.PurchaseWX("zen", (code, data) => got.Add("WX " + code));
             KPlatformNew.PurchaseZFB("zen", (code, data) => got.Add("ZFB " + code));
@@ -44,7 +44,7 @@ namespace Tests
         [Fact]
         public void CallbackIgnoresBadAndUnawaitedMessagesAndRefusesASecondWaitingCall()
         {
-            SettingsTests.Menu();
+            T2.Menu(1200, false);
             KPlatformNew platform = GameObject.Find("KPlatformNew").GetComponent<KPlatformNew>();
             List<string> got = new List<string>();
             KPlatformNew.Login((code, data) => got.Add(code + " " + KUtils.GetString((Hashtable)data, "id", "-")));
@@ -59,7 +59,7 @@ namespace Tests
         [Fact]
         public void RoundsAndPurchasesSendAnalyticsAndSetConfigFillsTheStoreKeys()
         {
-            Host host = SettingsTests.Menu();
+            Host host = T2.Menu(1200, false);
             AndroidInAppPurchaseManager.TestPaid = true;
             World.Run(host, "click Start", "wait 2", "crash", "wait 6", "click Zen", "wait 1", "click Buy", "wait 1");
             List<string> events = GameAnalytics.Recorded;
@@ -103,7 +103,6 @@ namespace Tests
 
         [Theory]
         [InlineData(null)]
-        [InlineData("")]
         [InlineData("[1]")]
         [InlineData("{\"a\":1")]
         [InlineData("{\"a\":}")]

@@ -9,17 +9,6 @@ namespace Tests
 {
     public class SettingsTests
     {
-        /// <summary>
-        /// The Fly scene settled on the main menu, the first-start hint already seen.
-        /// </summary>
-        internal static Host Menu()
-        {
-            Host host = World.Start("Fly");
-            PlayerPrefs.SetInt("HintShowFlag", 1);
-            World.Run(host, "wait 1");
-            return host;
-        }
-
         internal static void AssertEffects(bool high)
         {
             Assert.Equal(high, Camera.main.GetComponent<FxPro>().enabled);
@@ -34,7 +23,7 @@ namespace Tests
         [Fact]
         public void PanelSetsLanguageInputAndQualityWhichReachTheGameAndAreKept()
         {
-            Host host = Menu();
+            Host host = T2.Menu(1200, false);
             World.Run(host, "click Setting", "wait 1", "toggle Simplified", "key Escape", "wait 2", "toggle English",
                 "key Escape", "toggle Gyro");
             Assert.Equal(new[] { "再按一次退出", "Press again to exit" }, AndroidToast.Shown.ToArray());
@@ -62,7 +51,7 @@ namespace Tests
         [Fact]
         public void AboutRunsTheCreditsAndEndsItselfWithTheCurtainOnceTheStoryHasEnded()
         {
-            Host host = Menu();
+            Host host = T2.Menu(1200, false);
             PiecesManager.UnlockPiece(PiecesManager.LastPieceKey);
             GPAchievement curtain = GooglePlayManager.Instance.GetAchievement("YOUR_ACHIEVEMENT_ID_CURTAIN");
             Assert.Equal(GPAchievementState.STATE_HIDDEN, curtain.State);
@@ -78,7 +67,7 @@ namespace Tests
         [Fact]
         public void HelpRunsTheTouchGuideWhoseFingersSteerThePlane()
         {
-            Host host = Menu();
+            Host host = T2.Menu(1200, false);
             World.Run(host, "click Setting", "wait 1", "click Help", "wait 3");
             Assert.Equal(GameManager.GameTypeEnum.TouchGuide, GameManager.CurrGameType);
             Assert.Equal(ScriptLocalization.Guide.Up, GameWidget.Instance.hint.text);
@@ -92,7 +81,7 @@ namespace Tests
         [Fact]
         public void GuideOverlayPausesShowsTimedHintsThenClosesAndUnpauses()
         {
-            Host host = Menu();
+            Host host = T2.Menu(1200, false);
             World.Run(host, "click Start", "wait 1", "click Guide", "wait 1");
             GuideWidget guide = GuideWidget.Instance;
             GuideWidget.GuideData data = guide.touchGuideData;

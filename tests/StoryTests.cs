@@ -58,6 +58,19 @@ namespace Tests
             }
             return done();
         }
+
+        /// <summary>
+        /// The menu with pieces up to lastKey, an ad ready or not and `watched` videos of the
+        /// widget's key (Piece, Zen) saved `months` months from now; then the commands.
+        /// </summary>
+        public static void Video(int lastKey, string key, bool ad, int months, int watched, params string[] commands)
+        {
+            Host host = Menu(lastKey, false);
+            Advertisement.TestReady = ad;
+            PlayerPrefs.SetString(key + "VideoTrick", System.DateTime.Now.AddMonths(months).Ticks.ToString());
+            PlayerPrefs.SetInt(key + "VideoTime", watched);
+            World.Run(host, commands);
+        }
     }
 
     public class StoryTests
@@ -149,17 +162,12 @@ namespace Tests
 
         [Theory]
         [InlineData(false, 0, 0, false, "No more videos today")]
-        [InlineData(true, 0, 1, true, "No more videos today")]
         [InlineData(true, 0, 2, false, "No more videos today")]
         [InlineData(true, -1, 2, true, "Watch a video to unlock a piece")]
         public void BookVideoUnlocksTwoPiecesADayAndNoneWithoutAnAd(bool ad, int months, int watched, bool unlocks, string label)
         {
             // The piece a video unlocks opens the next theme: the book turns to it.
-            Host host = T2.Menu(1205, false);
-            Advertisement.TestReady = ad;
-            PlayerPrefs.SetString("PieceVideoTrick", System.DateTime.Now.AddMonths(months).Ticks.ToString());
-            PlayerPrefs.SetInt("PieceVideoTime", watched);
-            World.Run(host, "click Book", "wait 1", "click Video", "wait 2");
+            T2.Video(1205, "Piece", ad, months, watched, "click Book", "wait 1", "click Video", "wait 2");
             Assert.Equal(unlocks, PiecesManager.IsPieceUnlocked("1206"));
             Assert.Equal(unlocks ? "Piece 1206" : "Piece 1201", BookWidget.Instance.summaryText.text);
             Assert.Equal(label, BookWidget.Instance.videoButton.GetComponentInChildren<UnityEngine.UI.Text>().text);

@@ -1,6 +1,5 @@
 using Fly;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Weltavex;
 using Xunit;
@@ -41,11 +40,7 @@ namespace Tests
         [InlineData(true, -1, 3, true, 1)]
         public void AVideoFliesZenOnceUpToThreeTimesADay(bool ad, int months, int watched, bool flies, int count)
         {
-            Host host = T2.Menu(1200, false);
-            Advertisement.TestReady = ad;
-            PlayerPrefs.SetString("ZenVideoTrick", System.DateTime.Now.AddMonths(months).Ticks.ToString());
-            PlayerPrefs.SetInt("ZenVideoTime", watched);
-            World.Run(host, "click Zen", "wait 1", "click Video", "wait 1");
+            T2.Video(1200, "Zen", ad, months, watched, "click Zen", "wait 1", "click Video", "wait 1");
             Assert.Equal(flies, GameManager.CurrStatus == GameManager.GameStatusEnum.Gaming);
             Assert.Equal(count, PlayerPrefs.GetInt("ZenVideoTime", 0));
             if (!flies)
