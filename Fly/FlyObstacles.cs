@@ -229,7 +229,7 @@ namespace Fly
         private static GameObject Trigger(GameObject parent, string name)
         {
             GameObject go = Kit.Child(parent, name);
-            go.AddComponent<BoxCollider>().isTrigger = true;
+            go.AddComponent<BoxCollider>();
             return go;
         }
 

@@ -58,8 +58,7 @@ namespace Fly
             // The tunnel wall: a trigger named Wall that keeps to the plane's depth.
             GameObject wall = Kit.Root("Wall");
             wall.AddComponent<Follow>();
-            BoxCollider wallBox = wall.AddComponent<BoxCollider>();
-            wallBox.isTrigger = true;
+            wall.AddComponent<BoxCollider>();
 
             GameObject book = Kit.Root("BookModel");
             book.AddComponent<MeshRenderer>();
@@ -153,10 +152,8 @@ namespace Fly
             ParticleSystem airflow = Kit.Particle(spot, "Airflow");
             ParticleSystem tearsL = Kit.Particle(go, "TearsL");
             ParticleSystem tearsR = Kit.Particle(go, "TearsR");
-            BoxCollider box = go.AddComponent<BoxCollider>();
-            box.isTrigger = true;
-            Rigidbody body = go.AddComponent<Rigidbody>();
-            body.isKinematic = true;
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<Rigidbody>();
             go.AddComponent<splineMove>();
             go.AddComponent<PlaneTrigger>();
 

@@ -505,20 +505,18 @@ namespace Fly
             }
             Vector2 start = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
             bool touch = Application.isMobilePlatform;
-            Vector2 last = start;
             for (int i = 0; i <= SwipeFrames + 1; i++)
             {
                 Vector2 pos = start + dir * SwipeDistance * Mathf.Min(i, SwipeFrames) / SwipeFrames;
                 TouchPhase phase = i == 0 ? TouchPhase.Began : (i > SwipeFrames ? TouchPhase.Ended : TouchPhase.Moved);
                 if (touch)
                 {
-                    Input.SetTouches(Finger(0, pos, pos - last, phase));
+                    Input.SetTouches(Finger(0, pos, phase));
                 }
                 else
                 {
                     Input.SetMouse(pos, phase != TouchPhase.Ended);
                 }
-                last = pos;
                 EngineHost.Step();
             }
             if (touch)
@@ -528,15 +526,12 @@ namespace Fly
             EngineHost.Step();
         }
 
-        private static UnityEngine.Touch Finger(int id, Vector2 pos, Vector2 delta, TouchPhase phase)
+        private static UnityEngine.Touch Finger(int id, Vector2 pos, TouchPhase phase)
         {
             UnityEngine.Touch t = new UnityEngine.Touch();
             t.fingerId = id;
             t.position = pos;
-            t.deltaPosition = delta;
             t.phase = phase;
-            t.deltaTime = Time.unscaledDeltaTime;
-            t.tapCount = 1;
             return t;
         }
 
@@ -559,8 +554,8 @@ namespace Fly
                 _touchDown1 = new Vector2(Screen.width * 0.9f, Screen.height * 0.4f);
                 _touchPos0 = _touchDown0;
                 _touchPos1 = _touchDown1;
-                Input.SetTouches(Finger(0, _touchDown0, Vector2.zero, TouchPhase.Began),
-                    Finger(1, _touchDown1, Vector2.zero, TouchPhase.Began));
+                Input.SetTouches(Finger(0, _touchDown0, TouchPhase.Began),
+                    Finger(1, _touchDown1, TouchPhase.Began));
                 _stick = StickUnder(_touchDown0);
                 if (_stick != null)
                 {
@@ -576,7 +571,7 @@ namespace Fly
             }
             Vector2 to0 = _touchDown0 + new Vector2(0, y0);
             Vector2 to1 = _touchDown1 + new Vector2(0, y1);
-            Input.SetTouches(Finger(0, to0, to0 - _touchPos0, TouchPhase.Moved), Finger(1, to1, to1 - _touchPos1, TouchPhase.Moved));
+            Input.SetTouches(Finger(0, to0, TouchPhase.Moved), Finger(1, to1, TouchPhase.Moved));
             _touchPos0 = to0;
             _touchPos1 = to1;
             if (_stick != null)
@@ -584,7 +579,7 @@ namespace Fly
                 _stick.OnDrag(Pointer(to0));
             }
             EngineHost.Step();
-            Input.SetTouches(Finger(0, to0, Vector2.zero, TouchPhase.Stationary), Finger(1, to1, Vector2.zero, TouchPhase.Stationary));
+            Input.SetTouches(Finger(0, to0, TouchPhase.Stationary), Finger(1, to1, TouchPhase.Stationary));
         }
 
         private void Lift()
@@ -594,7 +589,7 @@ namespace Fly
                 Print("no fingers are down");
                 return;
             }
-            Input.SetTouches(Finger(0, _touchPos0, Vector2.zero, TouchPhase.Ended), Finger(1, _touchPos1, Vector2.zero, TouchPhase.Ended));
+            Input.SetTouches(Finger(0, _touchPos0, TouchPhase.Ended), Finger(1, _touchPos1, TouchPhase.Ended));
             if (_stick != null)
             {
                 _stick.OnPointerUp(Pointer(_touchPos0));

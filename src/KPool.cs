@@ -21,19 +21,6 @@ namespace Weltavex
             return Spawn(prefab, false, Vector3.zero, Quaternion.identity, null);
         }
 
-        public static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation)
-        {
-            return Spawn(prefab, true, position, rotation, null);
-        }
-
-        /// <summary>
-        /// With a parent, position and rotation are local to it.
-        /// </summary>
-        public static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Spawn(prefab, true, position, rotation, parent);
-        }
-
         public static T Spawn<T>(T prefab) where T : Component
         {
             return Spawn(prefab.gameObject).GetComponent<T>();
@@ -41,12 +28,15 @@ namespace Weltavex
 
         public static T Spawn<T>(T prefab, Vector3 position, Quaternion rotation) where T : Component
         {
-            return Spawn(prefab.gameObject, position, rotation).GetComponent<T>();
+            return Spawn(prefab.gameObject, true, position, rotation, null).GetComponent<T>();
         }
 
+        /// <summary>
+        /// With a parent, position and rotation are local to it.
+        /// </summary>
         public static T Spawn<T>(T prefab, Vector3 position, Quaternion rotation, Transform parent) where T : Component
         {
-            return Spawn(prefab.gameObject, position, rotation, parent).GetComponent<T>();
+            return Spawn(prefab.gameObject, true, position, rotation, parent).GetComponent<T>();
         }
 
         public static void Despawn(Component instance)

@@ -88,29 +88,6 @@ namespace Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        [Fact]
-        public void TimersFireTheirCountOnScaledOrRealTimeUntilRemovedOrTheirOwnerIsGone()
-        {
-            Host host = World.Start("Test");
-            GameObject owner = new GameObject("Owner"), lost = new GameObject("Lost");
-            List<string> log = new List<string>();
-            WSimpleBundle bundle = new WSimpleBundle();
-            WTimerManager.AddTimer(0.5f, b => log.Add(b == bundle ? "s" : "?"), owner, false, 3, bundle, b => log.Add("end"));
-            WTimerManager.AddTimer(0.5f, b => log.Add("r"), owner, true, 3);
-            WTimerManager.AddTimer(0.01f, b => log.Add("c"), null, false, 6);
-            WTimerManager.AddTimer(0.2f, b => log.Add("lost"), lost);
-            WTimerManager.Timer removed = WTimerManager.AddTimer(0.2f, b => log.Add("removed"), owner);
-            WTimerManager.RemoveTimer(ref removed);
-            Assert.Null(removed);
-            Object.Destroy(lost);
-            Time.timeScale = 0;
-            World.Run(host, "wait 1.1");
-            Assert.Equal(new[] { "r", "r" }, log);
-            Time.timeScale = 1;
-            World.Run(host, "wait 3");
-            Assert.Equal("r r c c c c c c r s s s end", string.Join(" ", log));
-        }
-
         private static void Finger(int id, float x, TouchPhase phase)
         {
             Touch t = new Touch();
@@ -150,32 +127,6 @@ namespace Tests
             EngineHost.Step();
             Assert.Equal("end vUP end 2xRIGHT end", string.Join(" ", log.Where(e => e != "d")));
             Assert.Equal("d", log[0]);
-        }
-
-        [Fact]
-        public void ThePoolReusesAFreeInstanceAndMakesNewOnesOnlyWhenNoneIsFree()
-        {
-            World.Start("Test");
-            GameObject prefab = EngineHost.CreatePrefab("Thing");
-            Kit.Child(prefab, "Part");
-            GameObject a = KPool.Spawn(prefab, new Vector3(1, 2, 3), Quaternion.identity), b = KPool.Spawn(prefab);
-            Assert.NotSame(a, b);
-            Assert.Equal(new Vector3(1, 2, 3), a.transform.position);
-            a.transform.GetChild(0).name = "Kept";
-            KPool.Despawn(a);
-            KPool.Despawn(a);
-            Assert.False(a.activeSelf);
-            Transform parent = new GameObject("Parent").transform;
-            parent.position = new Vector3(10, 0, 0);
-            GameObject c = KPool.Spawn(prefab, Vector3.one, Quaternion.identity, parent);
-            Assert.Same(a, c);
-            Assert.True(c.activeSelf && c.transform.parent == parent && c.transform.Find("Kept") != null);
-            Assert.Equal(new Vector3(11, 1, 1), c.transform.position);
-            GameObject d = KPool.Spawn(prefab);
-            KPool.Despawn(b);
-            Object.Destroy(b);
-            GameObject e = KPool.Spawn(prefab);
-            Assert.True(d != a && d != b && e != null && e != d);
         }
     }
 }

@@ -37,6 +37,11 @@ namespace Tests
             Assert.True(AudioManager.MusicStartTime > Time.time - 2.1f);
             Assert.True(AudioManager.Instance.gameMusicAS.isPlaying);
             Assert.Equal(AudioManager.GetMusic(MusicEnum.void1).clip, AudioManager.Instance.gameMusicAS.clip);
+            // A round that ends within its track: back at idle the track does not come again.
+            AudioManager.GetMusic(MusicEnum.void1).data.length = 30;
+            World.Run(host, "crash", "wait 10", "click Start", "wait 1", "crash", "wait 40");
+            Assert.Equal(GameManager.GameStatusEnum.Idle, GameManager.CurrStatus);
+            Assert.False(AudioManager.Instance.gameMusicAS.isPlaying);
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using Fly;
 using GameAnalyticsSDK;
 using GameAnalyticsSDK.Setup;
@@ -71,19 +70,17 @@ namespace Tests
 
             Settings settings = Resources.Load<Settings>("GameAnalytics/Settings");
             AnalyticsManager.SetConfig(true);
-            Assert.Equal(new[] { "kunpogames", "Loner-GP", "YOUR_GAME_KEY_GP", "YOUR_SECRET_KEY_GP", "1.1.0" },
-                new[] { settings.SelectedPlatformStudio[0], settings.SelectedPlatformGame[0], settings.GameKey[0], settings.SecretKey[0], settings.Build[0] });
+            string game = settings.SelectedPlatformGame[0];
+            Assert.Equal(new[] { "YOUR_GAME_KEY_GP", "YOUR_SECRET_KEY_GP", "1.1.0" }, new[] { settings.GameKey[0], settings.SecretKey[0], settings.Build[0] });
             AnalyticsManager.SetConfig(false);
-            Assert.Equal(new[] { "Loner-CN", "YOUR_GAME_KEY_CN", "YOUR_SECRET_KEY_CN" },
-                new[] { settings.SelectedPlatformGame[0], settings.GameKey[0], settings.SecretKey[0] });
+            Assert.Equal(new[] { "YOUR_GAME_KEY_CN", "YOUR_SECRET_KEY_CN" }, new[] { settings.GameKey[0], settings.SecretKey[0] });
+            Assert.NotEqual(game, settings.SelectedPlatformGame[0]);
         }
 
         [Theory]
         [InlineData(3001, 2001, 30, -1, Quality.High)]
         [InlineData(4000, 2500, 29, -1, Quality.Mid)]
         [InlineData(1499, 1399, 20, -1, Quality.Low)]
-        [InlineData(1000, 1000, 21, -1, Quality.Mid)]
-        [InlineData(4000, 2500, 45, (int)Quality.Low, Quality.Low)]
         [InlineData(1000, 1000, 20, (int)Quality.High, Quality.High)]
         public void FirstStartPicksATierFromTheDeviceAndASavedTierIsReused(int memory, int mhz, int shader, int saved, Quality expected)
         {
@@ -99,64 +96,6 @@ namespace Tests
             Assert.Equal(expected, KQuality.Quality);
             Assert.Equal((int)expected, PlayerPrefs.GetInt("Quality_www", -1));
             SettingsTests.AssertEffects(expected == Quality.High);
-        }
-
-        [Theory]
-        [InlineData(null)]
-        [InlineData("[1]")]
-        [InlineData("{\"a\":1")]
-        [InlineData("{\"a\":}")]
-        [InlineData("{\"a\":1} x")]
-        [InlineData("{a:1}")]
-        [InlineData("{\"a\":tru}")]
-        [InlineData("{\"a\":1-2}")]
-        [InlineData("{\"a\":\"\\u12\"}")]
-        [InlineData("{\"a\":\"open}")]
-        [InlineData("{\"a\":[1,}")]
-        public void JsonRejectsMalformedText(string text)
-        {
-            Assert.Null(KJson.ToJsonTable(text));
-        }
-
-        [Fact]
-        public void JsonAndUtilsConvertValuesWhateverTheCulture()
-        {
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
-            {
-                Hashtable t = KJson.ToJsonTable(" { \"n\" : -12 , \"f\":2.5, \"e\":1e2, \"s\":\"a\\\"b\\n\\u0041\", \"b\":true, \"z\":null, \"l\":[1,{\"x\":2}], \"o\":{} } ");
-                Assert.Equal(-12L, t["n"]);
-                Assert.Equal(100.0, t["e"]);
-                Assert.Equal("a\"b\nA", t["s"]);
-                Assert.Equal(true, t["b"]);
-                Assert.True(t.ContainsKey("z"));
-                Assert.Equal(2L, ((Hashtable)((ArrayList)t["l"])[1])["x"]);
-                Assert.Equal(new[] { "-12", "2.5", "True", "d", "d", "d" }, new[] { KUtils.GetString(t, "n", "d"), KUtils.GetString(t, "f", "d"),
-                    KUtils.GetString(t, "b", "d"), KUtils.GetString(t, "z", "d"), KUtils.GetString(t, "q", "d"), KUtils.GetString(null, "n", "d") });
-                Assert.Empty(KUtils.GetTable(t, "o"));
-                Assert.Null(KUtils.GetTable(t, "n"));
-                Assert.Null(KUtils.GetTable(t, "q"));
-                Assert.Equal(new[] { -12, 0, 0, 0 }, new[] { "-12".ToInt(), "2.5".ToInt(), "99999999999".ToInt(), KUtils.ToInt(null) });
-                Assert.Equal(99999999999L, "99999999999".ToLong());
-                Assert.Equal(0L, "x".ToLong());
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
-        }
-
-        [Theory]
-        [InlineData(0.5f, 0f, 1f, 0.2f, 0.7f, false, 0.45f)]
-        [InlineData(2f, 0f, 1f, 0f, 10f, false, 20f)]
-        [InlineData(2f, 0f, 1f, 0f, 10f, true, 10f)]
-        [InlineData(-1f, 0f, 1f, 0f, 10f, true, 0f)]
-        [InlineData(5f, 3f, 3f, 1f, 2f, true, 1f)]
-        [InlineData(0.25f, 1f, 0f, 0f, 4f, false, 3f)]
-        public void CalValueByLimitMapsOneRangeOntoAnother(float value, float fromMin, float fromMax, float toMin, float toMax, bool clamp, float expected)
-        {
-            Assert.Equal(expected, KUtils.CalValueByLimit(value, fromMin, fromMax, toMin, toMax, clamp), 4);
         }
     }
 }

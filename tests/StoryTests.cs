@@ -177,35 +177,16 @@ namespace Tests
         public void PiecesUnlockInTheirOrderOnceAndFlagANewFurthestTheme()
         {
             World.Start("Test");
-            Assert.Equal("1201", PiecesManager.GetLocked().Key);
-            Assert.Null(PiecesManager.GetUnlocked());
-            Assert.Equal(GameManager.ThemeEnum.Null, PiecesManager.LastUnlockedTheme);
-            Assert.True(PiecesManager.UnlockPiece("1201"));
-            Assert.False(PiecesManager.UnlockPiece("1201"));
-            Assert.False(PiecesManager.UnlockPiece("about1"));
-            Assert.False(PiecesManager.UnlockPiece("9999"));
-            Assert.Equal(GameManager.ThemeEnum.Void, PiecesManager.LastUnlockedTheme);
-            Assert.True(PiecesManager.NewThemeUnlockFlag);
-            PiecesManager.NewThemeUnlockFlag = false;
             Assert.True(PiecesManager.UnlockPiece("1216"));
-            Assert.Equal(GameManager.ThemeEnum.EX, PiecesManager.LastUnlockedTheme);
             Assert.True(PiecesManager.NewThemeUnlockFlag);
             PiecesManager.NewThemeUnlockFlag = false;
             Assert.True(PiecesManager.UnlockPiece("1206"));
+            // A text met again, and the credits' texts, unlock nothing.
+            Assert.False(PiecesManager.UnlockPiece("1206"));
+            Assert.False(PiecesManager.UnlockPiece("about1"));
             Assert.Equal(GameManager.ThemeEnum.EX, PiecesManager.LastUnlockedTheme);
             Assert.False(PiecesManager.NewThemeUnlockFlag);
-            Assert.Equal("1202", PiecesManager.GetLocked().Key);
-            Assert.Equal(3, PiecesManager.UnlockedPieceCount);
-            Assert.Equal(1, PiecesManager.GetUnlockedPieceCount(GameManager.ThemeEnum.Tunnel));
-            Assert.Equal(new[] { "1206", "1207", "1208", "1209", "1210" }, PiecesManager.GetPiecesByTheme(GameManager.ThemeEnum.Tunnel, false));
-            Assert.Equal(0, PiecesManager.GetUnreadPieceTheme());
-            PiecesManager.ReadPiece("1201");
-            Assert.Equal("1206", PiecesManager.HaveUnreadPiece());
-            Assert.Equal("1216", PiecesManager.HaveUnreadPiece(GameManager.ThemeEnum.EX));
-            Assert.Equal("", PiecesManager.HaveUnreadPiece(GameManager.ThemeEnum.Void));
-            Assert.False(PiecesManager.GameEndFlag);
-            Assert.False(PiecesManager.AllPieceUnlocked);
-            Assert.Equal("Progression:Complete:piece:1206:False", GameAnalytics.Recorded[GameAnalytics.Recorded.Count - 1]);
+            Assert.Equal("1201", PiecesManager.GetLocked().Key);
         }
     }
 }

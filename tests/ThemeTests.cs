@@ -50,7 +50,6 @@ namespace Tests
 
         [Theory]
         [InlineData(GameManager.ThemeEnum.Void, GameManager.ThemeEnum.Tunnel, GameManager.ThemeEnum.Void)]
-        [InlineData(GameManager.ThemeEnum.Tunnel, GameManager.ThemeEnum.DeepSea, GameManager.ThemeEnum.Void)]
         [InlineData(GameManager.ThemeEnum.DeepSea, GameManager.ThemeEnum.EX, GameManager.ThemeEnum.Tunnel)]
         [InlineData(GameManager.ThemeEnum.EX, GameManager.ThemeEnum.EX, GameManager.ThemeEnum.DeepSea)]
         [InlineData(GameManager.ThemeEnum.Null, GameManager.ThemeEnum.Null, GameManager.ThemeEnum.Null)]

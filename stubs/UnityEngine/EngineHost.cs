@@ -1,4 +1,4 @@
-// Stand-in for the engine's player loop: scenes, frames and messages, driven by the host (see notes/HOSTAPI.md).
+// Stand-in for the engine's player loop: scenes, frames and messages, driven by the host (Fly) and the tests.
 using System;
 using System.Collections.Generic;
 

@@ -6,8 +6,16 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isMobilePlatform { get; set; }
-        public static bool isEditor { get; set; }
-        public static bool isPlaying { get; set; }
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
         public static int targetFrameRate { get; set; }
 
         static Application()
@@ -29,8 +37,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             isMobilePlatform = false;
-            isEditor = false;
-            isPlaying = true;
             targetFrameRate = -1;
         }
     }

@@ -78,7 +78,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original);
+            return (T)Instantiation.Instantiate(original);
         }
     }
 }

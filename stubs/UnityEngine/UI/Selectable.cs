@@ -58,7 +58,7 @@ namespace UnityEngine.UI
         private bool _isOn;
 
         // Raises onValueChanged only on a change. Turned on, it turns off the others of its active group;
-        // the last one on in a group without allowSwitchOff stays on.
+        // the last one on in a group stays on.
         public bool isOn
         {
             get { return _isOn; }
@@ -69,7 +69,7 @@ namespace UnityEngine.UI
                     return;
                 }
                 bool grouped = group != null && group.isActiveAndEnabled;
-                if (!value && grouped && !group.allowSwitchOff && !group.Others(this).Exists(t => t.isOn))
+                if (!value && grouped && !group.Others(this).Exists(t => t.isOn))
                 {
                     return;
                 }
@@ -93,8 +93,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : MonoBehaviour
     {
-        public bool allowSwitchOff;
-
         // The scene's other toggles in this group.
         internal List<Toggle> Others(Toggle toggle)
         {
@@ -120,20 +118,15 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue;
         public float maxValue = 1f;
-        public bool wholeNumbers;
         private float _value;
 
-        // Clamped to minValue..maxValue (rounded with wholeNumbers); onValueChanged only on a change.
+        // Clamped to minValue..maxValue; onValueChanged only on a change.
         public float value
         {
             get { return _value; }
             set
             {
                 float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers)
-                {
-                    v = Mathf.Round(v);
-                }
                 if (v == _value)
                 {
                     return;
