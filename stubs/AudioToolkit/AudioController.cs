@@ -13,6 +13,6 @@ public static class AudioController
 
     public static void Play(string audioID, float volume)
     {
-        Played.Add(audioID);
+        Play(audioID);
     }
 }

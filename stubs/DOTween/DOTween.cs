@@ -35,6 +35,16 @@ namespace DG.Tweening
             return Make(getter, setter, endValue, duration, (a, b, k) => a + (b - a) * k);
         }
 
+        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
+        {
+            return Make(getter, setter, endValue, duration, (a, b, k) => a + (b - a) * k);
+        }
+
+        public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
+        {
+            return Make(getter, setter, endValue, duration, (a, b, k) => a + (b - a) * k);
+        }
+
         public static Sequence Sequence()
         {
             return Add(new Sequence());
@@ -46,7 +56,7 @@ namespace DG.Tweening
             int count = 0;
             foreach (Tween t in _Tweens.ToArray())
             {
-                if (t.active && t.owner == null && t.target == target)
+                if (t.active && t.target == target)
                 {
                     t.DoKill(complete);
                     count++;
@@ -55,7 +65,7 @@ namespace DG.Tweening
             return count;
         }
 
-        internal static Tweener Make<T>(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, Func<T, T, float, T> lerp)
+        private static Tweener Make<T>(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, Func<T, T, float, T> lerp)
         {
             T from = default(T);
             return Add(new Tweener(duration, () => { from = getter(); }, k => setter(lerp(from, endValue, k))));

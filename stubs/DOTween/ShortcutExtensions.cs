@@ -55,8 +55,7 @@ namespace DG.Tweening
         // snapping (rounding to whole units) is not done here or in DOLocalMoveY: the callers pass false.
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return DOTween.Make(() => target.localPosition, p => target.localPosition = p, endValue, duration,
-                (a, b, k) => a + (b - a) * k).SetTarget(target);
+            return DOTween.To(() => target.localPosition, p => target.localPosition = p, endValue, duration).SetTarget(target);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
@@ -94,8 +93,7 @@ namespace DG.Tweening
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return DOTween.Make(() => target.localScale, s => target.localScale = s, endValue, duration,
-                (a, b, k) => a + (b - a) * k).SetTarget(target);
+            return DOTween.To(() => target.localScale, s => target.localScale = s, endValue, duration).SetTarget(target);
         }
 
         // Shakes localPosition: vibrato shakes a second to random offsets up to strength that die down to the start.
@@ -135,8 +133,7 @@ namespace DG.Tweening
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
         {
-            return DOTween.Make(() => target.sizeDelta, s => target.sizeDelta = s, endValue, duration,
-                (a, b, k) => a + (b - a) * k).SetTarget(target);
+            return DOTween.To(() => target.sizeDelta, s => target.sizeDelta = s, endValue, duration).SetTarget(target);
         }
 
         // Kills the tweens started on this target; complete jumps them to their end first.

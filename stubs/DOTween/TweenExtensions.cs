@@ -32,8 +32,7 @@ namespace DG.Tweening
 
         public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween
         {
-            t.independentUpdate = isIndependentUpdate;
-            return t;
+            return t.SetUpdate(isIndependentUpdate);
         }
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween

@@ -29,17 +29,18 @@ namespace UnityEngine
 
         public static List<GameObject> SceneObjects
         {
-            get
+            get { return new List<GameObject>(LiveSceneObjects()); }
+        }
+
+        // The scene's objects without a copy, for lookups that make and destroy nothing while they run.
+        internal static IEnumerable<GameObject> LiveSceneObjects()
+        {
+            foreach (GameObject go in Lifecycle.AllObjects)
             {
-                List<GameObject> list = new List<GameObject>();
-                foreach (GameObject go in Lifecycle.AllObjects)
+                if (!go._destroyed && go.IsSceneObject)
                 {
-                    if (!go._destroyed && go.IsSceneObject)
-                    {
-                        list.Add(go);
-                    }
+                    yield return go;
                 }
-                return list;
             }
         }
 

@@ -214,7 +214,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            foreach (GameObject go in EngineHost.SceneObjects)
+            foreach (GameObject go in EngineHost.LiveSceneObjects())
             {
                 if (go.name == name && go.activeInHierarchy)
                 {

@@ -354,18 +354,13 @@ namespace UnityEngine
         // Drops destroyed entries from the lists.
         internal static void Compact()
         {
-            AllObjects.RemoveAll(IsDestroyedObject);
-            Looping.RemoveAll(IsDestroyedComponent);
+            AllObjects.RemoveAll(IsDestroyed);
+            Looping.RemoveAll(IsDestroyed);
         }
 
-        private static bool IsDestroyedObject(GameObject go)
+        private static bool IsDestroyed(Object o)
         {
-            return go._destroyed;
-        }
-
-        private static bool IsDestroyedComponent(Component c)
-        {
-            return c._destroyed;
+            return o._destroyed;
         }
 
         internal static void Reset()

@@ -17,7 +17,12 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
+
+        public static float realtimeSinceStartup
+        {
+            get { return unscaledTime; }
+        }
+
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame(float dt)
@@ -26,7 +31,6 @@ namespace UnityEngine
             _DeltaTime = dt * timeScale;
             time += _DeltaTime;
             unscaledTime += dt;
-            realtimeSinceStartup += dt;
             frameCount++;
         }
 
@@ -38,7 +42,6 @@ namespace UnityEngine
             unscaledDeltaTime = 0f;
             time = 0f;
             unscaledTime = 0f;
-            realtimeSinceStartup = 0f;
             frameCount = 0;
         }
     }

@@ -14,7 +14,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (GameObject go in EngineHost.SceneObjects)
+                foreach (GameObject go in EngineHost.LiveSceneObjects())
                 {
                     if (go.tag == "MainCamera" && go.activeInHierarchy)
                     {

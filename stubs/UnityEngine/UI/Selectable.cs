@@ -97,7 +97,7 @@ namespace UnityEngine.UI
         internal List<Toggle> Others(Toggle toggle)
         {
             List<Toggle> others = new List<Toggle>();
-            foreach (GameObject go in EngineHost.SceneObjects)
+            foreach (GameObject go in EngineHost.LiveSceneObjects())
             {
                 Toggle t = go.GetComponent<Toggle>();
                 if (t != null && t != toggle && t.group == this)
