@@ -284,16 +284,9 @@ namespace Fly
             {
                 return;
             }
-            KUGUIButton press = target.GetComponent<KUGUIButton>();
-            if (press != null)
-            {
-                press.OnPointerDown(new PointerEventData());
-            }
+            Press(target, true, new PointerEventData());
             target.Tap();
-            if (press != null)
-            {
-                press.OnPointerUp(new PointerEventData());
-            }
+            Press(target, false, new PointerEventData());
             Toggle toggle = target as Toggle;
             if (toggle != null)
             {
@@ -552,19 +545,13 @@ namespace Fly
             {
                 _touchDown0 = new Vector2(Screen.width * 0.1f, Screen.height * 0.4f);
                 _touchDown1 = new Vector2(Screen.width * 0.9f, Screen.height * 0.4f);
-                _touchPos0 = _touchDown0;
-                _touchPos1 = _touchDown1;
                 Input.SetTouches(Finger(0, _touchDown0, TouchPhase.Began),
                     Finger(1, _touchDown1, TouchPhase.Began));
                 _stick = StickUnder(_touchDown0);
                 if (_stick != null)
                 {
                     _stick.OnPointerDown(Pointer(_touchDown0));
-                    KUGUIButton press = _stick.GetComponent<KUGUIButton>();
-                    if (press != null)
-                    {
-                        press.OnPointerDown(Pointer(_touchDown0));
-                    }
+                    Press(_stick, true, Pointer(_touchDown0));
                 }
                 _touchHeld = true;
                 EngineHost.Step();
@@ -582,6 +569,24 @@ namespace Fly
             Input.SetTouches(Finger(0, to0, TouchPhase.Stationary), Finger(1, to1, TouchPhase.Stationary));
         }
 
+        // A KUGUIButton on the control hears the finger go down or up, as the event system would tell it.
+        private static void Press(Component control, bool down, PointerEventData data)
+        {
+            KUGUIButton press = control.GetComponent<KUGUIButton>();
+            if (press == null)
+            {
+                return;
+            }
+            if (down)
+            {
+                press.OnPointerDown(data);
+            }
+            else
+            {
+                press.OnPointerUp(data);
+            }
+        }
+
         private void Lift()
         {
             if (!_touchHeld)
@@ -593,11 +598,7 @@ namespace Fly
             if (_stick != null)
             {
                 _stick.OnPointerUp(Pointer(_touchPos0));
-                KUGUIButton press = _stick.GetComponent<KUGUIButton>();
-                if (press != null)
-                {
-                    press.OnPointerUp(Pointer(_touchPos0));
-                }
+                Press(_stick, false, Pointer(_touchPos0));
                 _stick = null;
             }
             _touchHeld = false;
@@ -709,15 +710,8 @@ namespace Fly
             {
                 return;
             }
-            Collider wall = null;
-            foreach (GameObject go in EngineHost.SceneObjects)
-            {
-                if (go.name == "Wall" && go.activeInHierarchy && go.GetComponent<Collider>() != null)
-                {
-                    wall = go.GetComponent<Collider>();
-                    break;
-                }
-            }
+            GameObject wallGo = GameObject.Find("Wall");
+            Collider wall = wallGo == null ? null : wallGo.GetComponent<Collider>();
             if (wall == null)
             {
                 Print("cannot touch the wall: no Wall in this scene");

@@ -147,24 +147,19 @@ namespace Fly
                 sb.Append(", bend ").Append(V2(VacuumShaders.CurvedWorld.CurvedWorld_Controller.get.GetBend()));
             }
             int rings = 0, ghosts = 0;
-            foreach (GameObject go in EngineHost.SceneObjects)
+            GameObject ringParent = GameObject.Find("ringParent");
+            for (int i = 0; ringParent != null && i < ringParent.transform.childCount; i++)
             {
-                if (go.name == "ringParent" && go.transform.parent == null && go.activeInHierarchy)
+                GameObject child = ringParent.transform.GetChild(i).gameObject;
+                if (child.activeSelf)
                 {
-                    for (int i = 0; i < go.transform.childCount; i++)
+                    if (child.GetComponent<GhostPlaneMove>() != null)
                     {
-                        GameObject child = go.transform.GetChild(i).gameObject;
-                        if (child.activeSelf)
-                        {
-                            if (child.GetComponent<GhostPlaneMove>() != null)
-                            {
-                                ghosts++;
-                            }
-                            else
-                            {
-                                rings++;
-                            }
-                        }
+                        ghosts++;
+                    }
+                    else
+                    {
+                        rings++;
                     }
                 }
             }

@@ -33,12 +33,7 @@ namespace Tests
                     _Registered = true;
                 }
             }
-            EngineHost.ResetWorld();
-            ResetStatics(typeof(GameManager).Assembly);
-            ResetStatics(typeof(DG.Tweening.DOTween).Assembly);
-            Host host = new Host(mobile);
-            host.Load(scene);
-            return host;
+            return Fresh(scene, mobile, false);
         }
 
         /// <summary>
@@ -48,13 +43,21 @@ namespace Tests
         public static Host Restart(Host host, string scene)
         {
             host.Quit();
+            return Fresh(scene, false, true);
+        }
+
+        private static Host Fresh(string scene, bool mobile, bool prefsFromFile)
+        {
             EngineHost.ResetWorld();
             ResetStatics(typeof(GameManager).Assembly);
             ResetStatics(typeof(DG.Tweening.DOTween).Assembly);
-            typeof(PlayerPrefs).GetField("_Loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            Host fresh = new Host(false);
-            fresh.Load(scene);
-            return fresh;
+            if (prefsFromFile)
+            {
+                typeof(PlayerPrefs).GetField("_Loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            }
+            Host host = new Host(mobile);
+            host.Load(scene);
+            return host;
         }
 
         public static void Run(Host host, params string[] commands)
