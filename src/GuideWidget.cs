@@ -104,7 +104,7 @@ namespace Weltavex
                 {
                     time -= _currData.guideStrDuration[_currIndex-1];
                 }
-                WTimerManager.AddTimer(time, HideText, this, true);
+                _timer = WTimerManager.AddTimer(time, HideText, this, true);
 
                 _currIndex++;
             }
