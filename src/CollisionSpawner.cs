@@ -361,11 +361,11 @@ namespace Weltavex
             if (c != null)
             {
                 c = KPool.Spawn(c, new Vector3(0, 0, posZ + _planeZ), Quaternion.identity);
-                Vector3 offset = c.transform.up * centerDis;
                 if (Random.Range(0, 2) == 0)
                 {
                     centerDis *= -1;
                 }
+                Vector3 offset = Quaternion.Euler(rotation) * Vector3.up * centerDis;
                 // While the touch guide shows, the first guideCollisionArr.Length collisions since
                 // Init get fixed placement and no rotate speed from here.
                 if (GameManager.ShowTouchGuide && _collisionIndex < guideCollisionArr.Length)

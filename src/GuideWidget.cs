@@ -69,6 +69,8 @@ namespace Weltavex
                 case InputManager.inputTypeEnum.Gyro:
                     _currData = gyroGuideData;
                     break;
+                // The stick, a thumb on the screen too, has no hints of its own.
+                case InputManager.inputTypeEnum.Stick:
                 case InputManager.inputTypeEnum.Touch:
                     _currData = touchGuideData;
                     break;

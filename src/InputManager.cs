@@ -75,10 +75,10 @@ namespace Weltavex
                     _tempPos1.x = data.inputDataDic[1].pos.x;
 
                     if (_SecureTouchFlag) {
-                        // With secure touch, y is measured from YHalf, not from where each finger
+                        // With secure touch, y is measured from YMiddle, not from where each finger
                         // started.
-                        _tempPos0.y = data.inputDataDic[0].pos.y - YHalf;
-                        _tempPos1.y = data.inputDataDic[1].pos.y - YHalf;
+                        _tempPos0.y = data.inputDataDic[0].pos.y - YMiddle;
+                        _tempPos1.y = data.inputDataDic[1].pos.y - YMiddle;
                     }
                     else {
                         _tempPos0.y = data.inputDataDic[0].pos.y - data.inputDataDic[0].startPos.y;

@@ -106,7 +106,7 @@ namespace Weltavex
             //一次性
             else
             {
-                GooglePlayManager.Instance.RevealAchievementById(achId);
+                GooglePlayManager.Instance.UnlockAchievementById(achId);
             }
         }
         public static string GetPackageName()
@@ -158,6 +158,7 @@ namespace Weltavex
 
         public static void LoadAchievements()
         {
+            GooglePlayManager.ActionAchievementsLoaded -= OnAchievementsLoaded;
             GooglePlayManager.ActionAchievementsLoaded += OnAchievementsLoaded;
             GooglePlayManager.Instance.LoadAchievements();
         }

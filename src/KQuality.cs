@@ -81,6 +81,7 @@ namespace Weltavex {
         }
 
         static void InitIOSList() {
+            IOSDeviceList.Clear();
             IOSDeviceList.Add(DeviceGeneration.iPodTouch5Gen);
             IOSDeviceList.Add(DeviceGeneration.iPhone4S);
             IOSDeviceList.Add(DeviceGeneration.iPadMini1Gen);

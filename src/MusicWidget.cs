@@ -176,7 +176,7 @@ namespace Weltavex
 
 		/// <summary>
 		/// One shared flag controls playback. While something plays, clicking any track stops the
-		/// music and resets the visuals of the track that was playing.
+		/// music and resets the visuals of the track that was playing; another track then starts.
 		/// </summary>
 		void MusicBtnClicked(MusicItem item)
 		{
@@ -201,6 +201,8 @@ namespace Weltavex
 				_playMusicItem = item;
 			}
 			_playFlag = !_playFlag;
+			if (!_playFlag && item != _playMusicItem)
+				MusicBtnClicked(item);
 		}
 
 		void MusicToggleClicked(MusicItem item)

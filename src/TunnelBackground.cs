@@ -205,6 +205,13 @@ namespace Weltavex
                     go.transform.parent = _ringParent;
                     _ringList.Add(go);
                     _ringSpawnZIndex += ringInterval;
+                    // Only the last _listCapacity rings stay; the oldest, behind the plane, goes
+                    // back to the pool.
+                    if (_ringList.Count > _listCapacity)
+                    {
+                        KPool.Despawn(_ringList[0]);
+                        _ringList.RemoveAt(0);
+                    }
                 }
 
                 if (ghostPlaneFlag)

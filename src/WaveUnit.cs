@@ -14,9 +14,7 @@ namespace Weltavex
 		{
 			base.Init(centerDis, halfY, duration);
 			this.top.localPosition = new Vector3(0f, halfY + this.minDis, 0f);
-			// Both pieces shift up by minDis, so the opening stays 2 * halfY tall but sits minDis
-			// higher.
-			this.bottom.localPosition = new Vector3(0f, -halfY + this.minDis, 0f);
+			this.bottom.localPosition = new Vector3(0f, -halfY - this.minDis, 0f);
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace Tests
         {
             Host host = SecondRound(true, Mode.Touch, true, false, 0.375f);
             Transform plane = PlaneController.Instance.transform;
-            World.Run(host, "touch 150 150", "wait 0.5");
+            World.Run(host, "touch 250 250", "wait 0.5");
             Assert.True(plane.position.y > 1);
             Assert.Equal(0f, plane.eulerAngles.z, 1);
             World.Run(host, "touch 150 -150", "wait 0.3");
@@ -41,7 +41,7 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(true, Mode.Touch, true, false, 0.375f, "touch 100 100", 0f, 0.232f)]
+        [InlineData(true, Mode.Touch, true, false, 0.375f, "touch 100 100", 0f, -0.168f)]
         [InlineData(true, Mode.Touch, false, true, 0.375f, "touch 100 100", 0f, -0.3175f)]
         [InlineData(true, Mode.Touch, false, false, 1f, "touch 100 100", 0f, 0.476f)]
         [InlineData(true, Mode.Gyro, true, false, 0.375f, "tilt 10 -20", 0.6f, 0.3f)]

@@ -57,13 +57,13 @@ namespace Tests
             Assert.Equal(AudioManager.GetMusic(MusicEnum.void1).clip, game.clip);
             Assert.Equal(1f, game.volume, 2);
             Assert.NotEqual(0f, Track(0, 1).localEulerAngles.z);
+            // Another track's button stops the playing track and starts its own.
             World.Run(host, "click MusicItem(Clone)#2/CG/Toggle2/MusicBG", "wait 1.5");
-            Assert.Equal(0f, game.volume, 2);
             Assert.Equal(0f, Track(0, 1).localEulerAngles.z);
             Assert.Equal(1f, Track(0, 1).Find("NormalIcon").GetComponent<Image>().color.a, 2);
-            World.Run(host, "click MusicItem(Clone)#2/CG/Toggle2/MusicBG", "wait 1.5");
             Assert.Equal(AudioManager.GetMusic(MusicEnum.time).clip, game.clip);
             Assert.Equal(1f, game.volume, 2);
+            Assert.NotEqual(0f, Track(1, 2).localEulerAngles.z);
 
             World.Run(host, "click Void", "click Voices", "click Tunnel", "click Time", "click Deep Sea", "click Sea Sand",
                 "click Rain", "click Memories");

@@ -47,7 +47,7 @@ namespace Tests
                 "GapCross/BottomRight", "GapDouble/Middle", "GapDouble/Top", "GapDouble/Bottom", "HoleRect/Side0/Piece",
                 "HoleRect/Side1/Piece", "HoleClosing/Side0/Piece", "HoleClosing/Side1/Piece", "LaserRect/Side3/Beam",
                 "WaveUnit/Top", "WaveUnit/Bottom" };
-            float[] ys = { H, -H, 5, -5, H, -H, H, 3, -3, 25, 22, 27.5f, 24.5f, 3.5f, 2, -1 };
+            float[] ys = { H, -H, 5, -5, H, -H, H, 3, -3, 25, 22, 27.5f, 24.5f, 3.5f, 2, -2 };
             for (int i = 0; i < parts.Length; i++)
             {
                 Assert.Equal(ys[i], Part(parts[i]).localPosition.y, 4);
@@ -128,6 +128,7 @@ namespace Tests
             World.Run(host, "click Start");
             Assert.False(GameManager.ShowTouchGuide);
             SortedDictionary<int, float[]> seen = new SortedDictionary<int, float[]>();
+            HashSet<bool> sides = new HashSet<bool>();
             for (int s = 0; s < 60; s++)
             {
                 World.Run(host, "wait 1");
@@ -137,6 +138,14 @@ namespace Tests
                     if (!seen.ContainsKey(c.id))
                     {
                         seen[c.id] = new[] { c.transform.position.z, float.Parse(name[1]), float.Parse(name[3]) };
+                        // A still obstacle is shifted along its own turned up axis, to either side.
+                        Vector3 p = c.transform.position;
+                        float angle = c.transform.eulerAngles.z * Mathf.Deg2Rad;
+                        if (c.rotateSpeed == 0)
+                        {
+                            Assert.Equal(0, p.x * Mathf.Cos(angle) + p.y * Mathf.Sin(angle), 3);
+                            sides.Add(p.y * Mathf.Cos(angle) - p.x * Mathf.Sin(angle) > 0);
+                        }
                     }
                 }
             }
@@ -157,6 +166,7 @@ namespace Tests
                 }
             }
             Assert.True(boundaries >= 2);
+            Assert.Equal(2, sides.Count);
             Assert.Empty(EngineHost.Exceptions);
         }
     }

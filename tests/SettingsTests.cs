@@ -94,5 +94,16 @@ namespace Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.False(guide.GetComponent<CanvasGroup>().blocksRaycasts);
         }
+
+        [Fact]
+        public void GuideOnTheStickShowsTheTouchHints()
+        {
+            Host host = T2.Menu(1200, false);
+            InputManager.InputType = InputManager.inputTypeEnum.Stick;
+            World.Run(host, "click Start", "wait 1", "click Guide", "wait 1");
+            GuideWidget guide = GuideWidget.Instance;
+            Assert.Equal(ScriptLocalization.Get(guide.touchGuideData.guideStrKey[0]), guide.hintText.text);
+            Assert.Empty(EngineHost.Exceptions);
+        }
     }
 }

@@ -55,11 +55,11 @@ namespace Tests
             Assert.InRange(Ends(rings, 0, 0), 150, 240);
         }
 
-        // The farthest ring, all 30 apart; checks the ghosts' count.
+        // The farthest ring, all 30 apart and no more than 200 / 30 + 3 kept; checks the ghosts' count.
         private static float Ends(Transform rings, int ghostsMin, int ghostsMax)
         {
             float max = 0;
-            int ghosts = 0;
+            int ghosts = 0, kept = 0;
             for (int i = 0; i < rings.childCount; i++)
             {
                 Transform t = rings.GetChild(i);
@@ -67,10 +67,12 @@ namespace Tests
                 {
                     Assert.Equal(0, t.position.z % 30, 3);
                     max = Mathf.Max(max, t.position.z);
+                    kept++;
                 }
                 ghosts += t.gameObject.activeSelf && t.name == "GhostPlane(Clone)" ? 1 : 0;
             }
             Assert.InRange(ghosts, ghostsMin, ghostsMax);
+            Assert.InRange(kept, 1, 9);
             return max;
         }
 

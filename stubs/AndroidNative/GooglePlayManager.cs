@@ -130,15 +130,6 @@ public class GooglePlayManager
         Updated(id, achievement, "unlocked");
     }
 
-    // A hidden achievement becomes visible; a revealed or unlocked one stays as it is.
-    public void RevealAchievementById(string id)
-    {
-        GPAchievement achievement = GetAchievement(id);
-        if (achievement != null && achievement.State == GPAchievementState.STATE_HIDDEN)
-            achievement._state = GPAchievementState.STATE_REVEALED;
-        Updated(id, achievement, "revealed");
-    }
-
     // Adds steps (up to the total); reaching the total unlocks it.
     public void IncrementAchievementById(string id, int numSteps)
     {
