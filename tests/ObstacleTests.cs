@@ -139,10 +139,10 @@ namespace Tests
                     {
                         seen[c.id] = new[] { c.transform.position.z, float.Parse(name[1]), float.Parse(name[3]) };
                         // A still obstacle is shifted along its own turned up axis, to either side.
-                        Vector3 p = c.transform.position;
-                        float angle = c.transform.eulerAngles.z * Mathf.Deg2Rad;
                         if (c.rotateSpeed == 0)
                         {
+                            Vector3 p = c.transform.position;
+                            float angle = c.transform.eulerAngles.z * Mathf.Deg2Rad;
                             Assert.Equal(0, p.x * Mathf.Cos(angle) + p.y * Mathf.Sin(angle), 3);
                             sides.Add(p.y * Mathf.Cos(angle) - p.x * Mathf.Sin(angle) > 0);
                         }
