@@ -88,14 +88,14 @@ namespace Weltavex
             List<MusicEnum> list = new List<MusicEnum>();
             for (int i = 0; i < CFGArr.Length; i++)
             {
-                bool finded = false;
+                bool unlocked = false;
                 if (CFGArr[i].unlockedTheme <= PiecesManager.LastUnlockedTheme)
                 {
-                    finded = true;
+                    unlocked = true;
                 }
                 for (int j = 0; j < CFGArr[i].musicArr.Length; j++)
                 {
-                    if (finded)
+                    if (unlocked)
                     {
                         if (_musicDic[CFGArr[i].musicArr[j]].enable)
                         {

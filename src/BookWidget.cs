@@ -296,7 +296,7 @@ namespace Weltavex
 
         private void ChangeTheme()
         {
-            DataRrefresh();
+            DataRefresh();
             _lastPieceIndex = -1;
             BookmarkRefresh();
             if (_lastTheme != GameManager.ThemeEnum.Null)
@@ -332,7 +332,7 @@ namespace Weltavex
             }
         }
 
-        private void DataRrefresh()
+        private void DataRefresh()
         {
             _currPieceList = PiecesManager.GetPiecesByTheme(_theme, true);
             string unread = PiecesManager.HaveUnreadPiece(_theme);
@@ -484,7 +484,7 @@ namespace Weltavex
                     PiecesManager.UnlockPiece(locked.Key, true);
                     if (locked.TitleKey == (int)_theme)
                     {
-                        DataRrefresh();
+                        DataRefresh();
                         PointRefresh();
                         AudioManager.PlayPageTurn();
                         BookRefresh();
@@ -527,7 +527,7 @@ namespace Weltavex
             }
         }
 
-        #region Unity鍑芥暟
+        #region Unity函数
         private void Start()
         {
             Instance = this;

@@ -16,7 +16,7 @@ namespace Weltavex
         /// Reads Instance, so it is only valid after Start has assigned it.
         /// </summary>
         public static int CurrCollisionIndex {
-            get { return Instance._currCollsionIndex; }
+            get { return Instance._currCollisionIndex; }
         }
 
         public PlaneCollision currCollision;
@@ -51,7 +51,7 @@ namespace Weltavex
 
         private int _collisionIndex;
         private int _currBeatIndex;
-        private int _currCollsionIndex;
+        private int _currCollisionIndex;
         private int _currNoGuaranteeCount;
         private float _currTextChance;
         private float _currTime; //curr time (distance/speed)
@@ -63,7 +63,7 @@ namespace Weltavex
         private float _startPlaneZ;
         private MusicData.Beat _tempBeat;
         private Transform _tempTrans;
-        private float _timeForward; //the time that collision would be slpawned at spawnZForward
+        private float _timeForward; //the time that collision would be spawned at spawnZForward
         private int _collisionCount;
         private int _collisionCountIndex;
         private float _collisionRotate;
@@ -75,10 +75,10 @@ namespace Weltavex
         /// </summary>
         public void RefreshCurrCollision()
         {
-            _currCollsionIndex++;
-            if (_currCollsionIndex < spawnList.Count)
+            _currCollisionIndex++;
+            if (_currCollisionIndex < spawnList.Count)
             {
-                currCollision = spawnList[_currCollsionIndex];
+                currCollision = spawnList[_currCollisionIndex];
             }
         }
         //make sure correct beat index for _currTime
@@ -195,7 +195,7 @@ namespace Weltavex
             _currBeatIndex = 0;
             _currTime = _timeForward;
             _collisionIndex = 0;
-            _currCollsionIndex = 0;
+            _currCollisionIndex = 0;
             currCollision = null;
             LevelInit();
             // With _planeZ at or above 0, the first spawn's pillarFactor starts from the full

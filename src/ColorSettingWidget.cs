@@ -182,7 +182,7 @@ namespace Weltavex
             valueSlider.SetValue(minVal, maxVal);
         }
 
-        #region Unity鍑芥暟
+        #region Unity函数
         private void Start()
         {
             Instance = this;

@@ -163,8 +163,8 @@ namespace Weltavex
         {
             Instance = this;
 
-            GameManager.GameStatusChange += GameStausChangeHandler;
-            RenderManager.ColorChange += ColorChangehandler;
+            GameManager.GameStatusChange += GameStatusChangeHandler;
+            RenderManager.ColorChange += ColorChangeHandler;
             BurstInstance = KPool.Spawn(burst);
             EndParticleInstance = KPool.Spawn(endParticle);
 
@@ -241,7 +241,7 @@ namespace Weltavex
         }
 
         // 色调变化的处理函数
-        private void ColorChangehandler(Color color, float duration)
+        private void ColorChangeHandler(Color color, float duration)
         {
             // Black colour changes are ignored.
             if (color != Color.black)
@@ -279,7 +279,7 @@ namespace Weltavex
         }
 
         // 游戏状态变化的处理函数
-        private void GameStausChangeHandler(GameManager.GameStatusEnum status)
+        private void GameStatusChangeHandler(GameManager.GameStatusEnum status)
         {
             switch (status)
             {

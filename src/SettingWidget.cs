@@ -202,7 +202,7 @@ namespace Weltavex
 			}
 		}
 
-		void TranditionalChecked(bool check)
+		void TraditionalChecked(bool check)
 		{
 			if (check)
 			{
@@ -226,7 +226,7 @@ namespace Weltavex
 
 			englishToggle.onValueChanged.AddListener(EnglishChecked);
 			simpleToggle.onValueChanged.AddListener(SimpleChecked);
-			traditionalToggle.onValueChanged.AddListener(TranditionalChecked);
+			traditionalToggle.onValueChanged.AddListener(TraditionalChecked);
 
 			gyroToggle.onValueChanged.AddListener(GyroChecked);
 			touchToggle.onValueChanged.AddListener(TouchChecked);

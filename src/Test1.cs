@@ -62,7 +62,7 @@ namespace Weltavex
             })).Play();
 
             // T resolves to the WDragData overload by its parameter type.
-            WDragRecognizer<WDragData> dragRecignizer = WDragRecognizer<WDragData>.Register(T);
+            WDragRecognizer<WDragData> dragRecognizer = WDragRecognizer<WDragData>.Register(T);
         }
 
         private void T(WDragData d)

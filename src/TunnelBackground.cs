@@ -162,7 +162,7 @@ namespace Weltavex
             move.moveSpeed = new Vector3(UnityEngine.Random.Range(-ghostPlaneXYSpeedLimit, ghostPlaneXYSpeedLimit), UnityEngine.Random.Range(-ghostPlaneXYSpeedLimit, ghostPlaneXYSpeedLimit), UnityEngine.Random.Range(ghostPlaneZSpeedLow, ghostPlaneZSpeedHigh));
         }
 
-        #region Unity鍑芥暟
+        #region Unity函数
         public override void Start()
         {
             base.Start();

@@ -76,7 +76,7 @@ namespace Weltavex
 			uiMaterial.DOColor(color, "_TintColor", duration);
 		}
 
-		void GameStatuesChangeHandler(GameManager.GameStatusEnum status)
+		void GameStatusChangeHandler(GameManager.GameStatusEnum status)
 		{
 			switch (status)
 			{
@@ -185,7 +185,7 @@ namespace Weltavex
 			Instance = this;
 			// Handlers are registered in Awake so events raised during other objects' Start are
 			// caught.
-			GameManager.GameStatusChange += GameStatuesChangeHandler;
+			GameManager.GameStatusChange += GameStatusChangeHandler;
 			KQuality.QualityChangeEvent += QualityChangeHandler;
 			RenderManager.ColorChange += ColorChangeHandler;
 			Canvas = GetComponent<Canvas>();
