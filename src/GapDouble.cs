@@ -32,9 +32,9 @@ namespace Weltavex
                 _seq.Kill(false);
             }
             _seq = DOTween.Sequence();
-            Tweener tToT = middle.DOLocalMoveY(-halfY, moveDuration);
-            Tweener tTrA = middle.DOLocalMoveY(halfY, moveDuration);
-            _seq.Append(tToT).AppendInterval(stayDuration).Append(tTrA).AppendInterval(stayDuration).SetLoops(-1);
+            Tweener tDown = middle.DOLocalMoveY(-halfY, moveDuration);
+            Tweener tUp = middle.DOLocalMoveY(halfY, moveDuration);
+            _seq.Append(tDown).AppendInterval(stayDuration).Append(tUp).AppendInterval(stayDuration).SetLoops(-1);
             // Same start-delay rule as GapCross: 0.7 of a stay, the remainder, and randomly one
             // extra move-plus-stay.
             float timerDuration = stayDuration * 0.7f + duration + (moveDuration + stayDuration) * Random.Range(0, 2);

@@ -16,25 +16,25 @@ namespace Weltavex
 		public override void Init(float centerDis, float halfY, float duration)
 		{
 			base.Init(centerDis, halfY, duration);
-			int num = 1;
+			int sign = 1;
 			// Delay until this piece is 30 units ahead of the player, e.g. z gap 90 at speed 20
 			// gives 3 seconds.
-			float num2 = (base.transform.position.z - PlaneController.Instance.transform.position.z - 30f) / PlaneController.Instance.gameZSpeed;
+			float delay = (base.transform.position.z - PlaneController.Instance.transform.position.z - 30f) / PlaneController.Instance.gameZSpeed;
 			// Time to cover those last 30 units plus 0.2 s, so the closing finishes just after the
 			// player would arrive.
-			float num3 = 30f / PlaneController.Instance.gameZSpeed + 0.2f;
+			float moveTime = 30f / PlaneController.Instance.gameZSpeed + 0.2f;
 			for (int i = 0; i < this.collisionArr.Length; i++)
 			{
 				// Kills any earlier tween so a reused piece does not keep moving from its previous
 				// Init.
 				this.collisionArr[i].DOKill(false);
-				float num4 = 4f + this.minDis + this.disDiff * (float)num;
-				this.collisionArr[i].localPosition = new Vector3(0f, num4);
-				num4 += halfY * this.halfYScale - 4f;
-				this.collisionArr[i].DOLocalMoveY(num4, num3, false).SetDelay(num2).SetEase(Ease.Linear);
+				float y = 4f + this.minDis + this.disDiff * sign;
+				this.collisionArr[i].localPosition = new Vector3(0f, y);
+				y += halfY * this.halfYScale - 4f;
+				this.collisionArr[i].DOLocalMoveY(y, moveTime, false).SetDelay(delay).SetEase(Ease.Linear);
 				// Alternates the disDiff sign, so neighbouring pieces sit at minDis + 1.5 and
 				// minDis - 1.5.
-				num = -num;
+				sign = -sign;
 			}
 		}
 	}

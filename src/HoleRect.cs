@@ -14,14 +14,14 @@ namespace Weltavex
 		public override void Init(float centerDis, float halfY, float duration)
 		{
 			base.Init(centerDis, halfY, duration);
-			int num = 1;
+			int sign = 1;
 			for (int i = 0; i < this.collisionArr.Length; i++)
 			{
 				// Each piece starts halfY + minDis out, so a wider gap pushes all of them outward;
 				// the sign of disDiff alternates per piece.
-				float num2 = halfY + this.minDis + this.disDiff * (float)num;
-				this.collisionArr[i].localPosition = new Vector3(0f, num2);
-				num = -num;
+				float y = halfY + this.minDis + this.disDiff * sign;
+				this.collisionArr[i].localPosition = new Vector3(0f, y);
+				sign = -sign;
 			}
 		}
 	}

@@ -14,8 +14,8 @@ namespace Weltavex
 			base.Init(centerDis, halfY, duration);
 			// A uniform x/y scale, so the hole grows linearly with halfY, e.g. halfY 4 with
 			// sizeFactor 1 gives scale 4.
-			float num = halfY * this.sizeFactor;
-			this.hole.localScale = new Vector3(num, num, 1f);
+			float scale = halfY * this.sizeFactor;
+			this.hole.localScale = new Vector3(scale, scale, 1f);
 		}
 	}
 }

@@ -99,9 +99,9 @@ namespace Weltavex
             //累计类型成就 增加进度
             if (ach.Type == GPAchievementType.TYPE_INCREMENTAL)
             {
-                int num = currStep - ach.CurrentSteps;
-                if (num > 0)
-                    GooglePlayManager.Instance.IncrementAchievementById(achId, num);
+                int stepsToAdd = currStep - ach.CurrentSteps;
+                if (stepsToAdd > 0)
+                    GooglePlayManager.Instance.IncrementAchievementById(achId, stepsToAdd);
             }
             //一次性
             else
@@ -134,26 +134,26 @@ namespace Weltavex
         }
         public static string InternalGetPersistentDataPath()
         {
-            string text = string.Empty;
+            string path = string.Empty;
             try
             {
                 IntPtr clazz = AndroidJNI.FindClass("android.os.Environment");
                 IntPtr methodID = AndroidJNIHelper.GetMethodID(clazz, "getExternalStorageDirectory", "()Ljava/io/File;", true);
-                IntPtr obj = AndroidJNI.CallStaticObjectMethod(clazz, methodID, new jvalue[0]);
-                IntPtr clazz2 = AndroidJNI.FindClass("java/io/File");
-                IntPtr methodID2 = AndroidJNIHelper.GetMethodID(clazz2, "getAbsolutePath", "()Ljava/lang/String;");
-                text = AndroidJNI.CallStringMethod(obj, methodID2, new jvalue[0]);
-                if(text != null)
-                    text = text + "/Android/data/" + GetPackageName() + "/files";
+                IntPtr storageDir = AndroidJNI.CallStaticObjectMethod(clazz, methodID, new jvalue[0]);
+                IntPtr fileClass = AndroidJNI.FindClass("java/io/File");
+                IntPtr pathMethodID = AndroidJNIHelper.GetMethodID(fileClass, "getAbsolutePath", "()Ljava/lang/String;");
+                path = AndroidJNI.CallStringMethod(storageDir, pathMethodID, new jvalue[0]);
+                if(path != null)
+                    path = path + "/Android/data/" + GetPackageName() + "/files";
                 else
-                    text = string.Empty;
+                    path = string.Empty;
             }
             catch(Exception e)
             {
                 Debug.Log(e.ToString());
             }
 
-            return text;
+            return path;
         }
 
         public static void LoadAchievements()

@@ -15,14 +15,14 @@ namespace Weltavex
 		{
 			base.Init(centerDis, halfY, duration);
 			// Beams sit minDis outside the gap edge, e.g. halfY 4 gives 6.
-			float num = halfY + this.minDis;
+			float laserOffset = halfY + this.minDis;
 			// The length covers both sides plus one beam width, so the ends of crossing beams
 			// overlap at the corners.
-			float num2 = num * 2f + this.laserWidth;
+			float laserLength = laserOffset * 2f + this.laserWidth;
 			for (int i = 0; i < this.laserArr.Length; i++)
 			{
-				this.laserArr[i].localPosition = new Vector3(0f, num, 0f);
-				this.laserArr[i].localScale = new Vector3(num2, 1f, this.laserWidth);
+				this.laserArr[i].localPosition = new Vector3(0f, laserOffset, 0f);
+				this.laserArr[i].localScale = new Vector3(laserLength, 1f, this.laserWidth);
 			}
 		}
 	}

@@ -67,10 +67,10 @@ namespace Weltavex
 		{
 			if (!this.activeFlag)
 			{
-				Collider[] componentsInChildren = base.GetComponentsInChildren<Collider>();
-				for (int i = 0; i < componentsInChildren.Length; i++)
+				Collider[] colliders = base.GetComponentsInChildren<Collider>();
+				for (int i = 0; i < colliders.Length; i++)
 				{
-					componentsInChildren[i].enabled = true;
+					colliders[i].enabled = true;
 				}
 				this.activeFlag = true;
 			}
@@ -80,13 +80,13 @@ namespace Weltavex
 		{
 			if (this.activeFlag)
 			{
-				Collider[] componentsInChildren = base.GetComponentsInChildren<Collider>();
-				for (int i = 0; i < componentsInChildren.Length; i++)
+				Collider[] colliders = base.GetComponentsInChildren<Collider>();
+				for (int i = 0; i < colliders.Length; i++)
 				{
 					// Colliders on layer 9 stay enabled even while the piece is inactive.
-					if (componentsInChildren[i].gameObject.layer != 9)
+					if (colliders[i].gameObject.layer != 9)
 					{
-						componentsInChildren[i].enabled = false;
+						colliders[i].enabled = false;
 					}
 				}
 				this.activeFlag = false;
@@ -114,11 +114,11 @@ namespace Weltavex
 			// player's x/y, keeping its own z.
 			if (this.rotateType == PlaneCollision.rotateTypeEnum.Rotate)
 			{
-				Vector3 position = PlaneController.Instance.transform.position;
-				if (base.transform.position.z - position.z > 80f)
+				Vector3 target = PlaneController.Instance.transform.position;
+				if (base.transform.position.z - target.z > 80f)
 				{
-					position.z = base.transform.position.z;
-					base.transform.position = Vector3.Lerp(base.transform.position, position, 0.3f);
+					target.z = base.transform.position.z;
+					base.transform.position = Vector3.Lerp(base.transform.position, target, 0.3f);
 				}
 			}
 			if (this.rotateType != PlaneCollision.rotateTypeEnum.Stay)
