@@ -55,18 +55,18 @@ namespace Weltavex
         private int _currNoGuaranteeCount;
         private float _currTextChance;
         private float _currTime; //curr time (distance/speed)
-        private float _difficultIndex;
+        private float _difficultChance;
         private float _lastRot;
         private float _planeZ;
         private float _spawnDistance;
-        private float _spawnZIndex;
+        private float _lastSpawnZ;
         private float _startPlaneZ;
         private MusicData.Beat _tempBeat;
         private Transform _tempTrans;
         private float _timeForward; //the time that collision would be spawned at spawnZForward
         private int _collisionCount;
         private int _collisionCountIndex;
-        private float _collisionRotate;
+        private float _groupRotateSpeed;
         private bool _spawnTextFlag;
         private int _currDifficultCount;
 
@@ -169,7 +169,7 @@ namespace Weltavex
         float GetRotateSpeed(bool mustRotate)
         {
             // Returns 0, or rotateSpeed with a random sign. When mustRotate is true,
-            // RandomDifficult is not called, so _difficultIndex is not refreshed.
+            // RandomDifficult is not called, so _difficultChance is not refreshed.
             float rot = 0;
             if (mustRotate || RandomDifficult())
             {
@@ -200,9 +200,9 @@ namespace Weltavex
             LevelInit();
             // With _planeZ at or above 0, the first spawn's pillarFactor starts from the full
             // Progress value.
-            _spawnZIndex = -CollisionContainer.CurrLevel.spawnDistanceH;
+            _lastSpawnZ = -CollisionContainer.CurrLevel.spawnDistanceH;
             _spawnDistance = CollisionContainer.GetSpawnDistance();
-            _difficultIndex = 0;
+            _difficultChance = 0;
             if (GameManager.CurrGameType != GameManager.GameTypeEnum.About)
             {
                 PreSpawn();
@@ -254,13 +254,13 @@ namespace Weltavex
         //calculate current difficult index and draw whether collision is difficult
         bool RandomDifficult()
         {
-            // _difficultIndex stays 0 from Init until AverageScore exceeds normalCountL. The
+            // _difficultChance stays 0 from Init until AverageScore exceeds normalCountL. The
             // defaults at Progress 0.5 give a 0.3 chance.
             if (GameManager.AverageScore > normalCountL)
             {
-                _difficultIndex = Mathf.Lerp(difficultMin, difficultMax, GameManager.Progress);
+                _difficultChance = Mathf.Lerp(difficultMin, difficultMax, GameManager.Progress);
             }
-            return Random.Range(0f, 1f) < _difficultIndex;
+            return Random.Range(0f, 1f) < _difficultChance;
         }
         //reset spawner to idle status
         void Reset()
@@ -284,11 +284,11 @@ namespace Weltavex
             // collision's mustRotate, and the whole group shares it.
             if (_collisionCountIndex == 0 && CollisionContainer.CurrLevel.rotateSameFlag)
             {
-                _collisionRotate = GetRotateSpeed(collision.mustRotate);
+                _groupRotateSpeed = GetRotateSpeed(collision.mustRotate);
             }
             if (CollisionContainer.CurrLevel.rotateSameFlag)
             {
-                collision.rotateSpeed = _collisionRotate;
+                collision.rotateSpeed = _groupRotateSpeed;
             }
             else if (difficult || collision.mustRotate)
             {
@@ -305,8 +305,8 @@ namespace Weltavex
             BeatIndexCheck(); //make sure correct beat index of music data for curr time
             _tempBeat = AudioManager.MusicData.beatList[_currBeatIndex];
             // A beat can match over several frames within 0.05s. The distance gate stops a second
-            // spawn, because each spawn moves _spawnZIndex to _planeZ.
-            if (Mathf.Abs(_tempBeat.time - _currTime) < 0.05f && _planeZ > _spawnZIndex + _spawnDistance)
+            // spawn, because each spawn moves _lastSpawnZ to _planeZ.
+            if (Mathf.Abs(_tempBeat.time - _currTime) < 0.05f && _planeZ > _lastSpawnZ + _spawnDistance)
             {
                 // The text takes the place of a collision. With the defaults, the next collision
                 // waits until the plane is textZ + textSpawnDistance = 170 past this point.
@@ -314,7 +314,7 @@ namespace Weltavex
                 {
                     TextSpawner.SpawnText(spawnZForward + _planeZ);
                     _spawnTextFlag = false;
-                    _spawnZIndex = _planeZ + textZ;
+                    _lastSpawnZ = _planeZ + textZ;
                 }
                 else
                 {
@@ -326,11 +326,11 @@ namespace Weltavex
         void SpawnCollision(float posZ)
         {
             //calculate curr rotation
-            float factor = _planeZ - _spawnZIndex;
+            float gap = _planeZ - _lastSpawnZ;
             // This is the gap since the last spawn over spawnDistanceH, capped at 1 and scaled by
             // Progress. E.g. gap 30, spawnDistanceH 60 and Progress 0.8 give 0.4: with the
             // defaults that means rotDiff 36, centerDis up to 2.6 and topDownDis 2.2.
-            float pillarFactor = Mathf.Min(1, factor / CollisionContainer.CurrLevel.spawnDistanceH);
+            float pillarFactor = Mathf.Min(1, gap / CollisionContainer.CurrLevel.spawnDistanceH);
             pillarFactor *= GameManager.Progress;
             float rotDiff = Mathf.Lerp(rotDiffLLimit, rotDiffHLimit, pillarFactor);
             // Rotation accumulates from the previous collision, turning by rotDiff plus or minus
@@ -338,8 +338,8 @@ namespace Weltavex
             float currRot = Random.Range(_lastRot + rotDiff - rotRandom, _lastRot + rotDiff + rotRandom);
             _lastRot = currRot;
             Vector3 rotation = new Vector3(0, 0, currRot);
-            float centerDisHTmp = Mathf.Lerp(centerDisLLimit, centerDisHLimit, pillarFactor);
-            float centerDis = Random.Range(centerDisLLimit, centerDisHTmp);
+            float centerDisMax = Mathf.Lerp(centerDisLLimit, centerDisHLimit, pillarFactor);
+            float centerDis = Random.Range(centerDisLLimit, centerDisMax);
             float topDownDis = Mathf.Lerp(topDownDisLLimit, topDownDisHLimit, pillarFactor);
             PlaneCollision c = null;
             bool difficultFlag = false;
@@ -384,7 +384,7 @@ namespace Weltavex
                 c.Init(Mathf.Abs(centerDis), topDownDis * 0.5f, (posZ - c.thickness) / PlaneController.Instance.gameZSpeed);
                 // Set before TextSpawnCheck, which may push it further by intervalZ. CollisionInit
                 // runs before the group index advances, so the name holds this collision's index.
-                _spawnZIndex = _planeZ;
+                _lastSpawnZ = _planeZ;
                 CollisionInit(c);
                 TextSpawnCheck();
             }
@@ -407,7 +407,7 @@ namespace Weltavex
         void TextSpawnCheck()
         {
             // Text is drawn only at a group's final collision. With no Void pieces unlocked, it is
-            // forced in Game and suppressed in other modes.
+            // forced in Normal and suppressed in other modes.
             if (_collisionCountIndex == _collisionCount - 1)
             {
                 _spawnTextFlag = Random.Range(0f, 1f) < _currTextChance;
@@ -425,7 +425,7 @@ namespace Weltavex
                 if (!_spawnTextFlag)
                 {
                     // Without text, the next group starts intervalZ later.
-                    _spawnZIndex += intervalZ;
+                    _lastSpawnZ += intervalZ;
                     _currNoGuaranteeCount++;
                     TextChanceAdd();
                 }

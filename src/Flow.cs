@@ -27,10 +27,10 @@ namespace Weltavex
             _time = 0;
             rotateTrans.localScale = Vector3.one * Random.Range(scaleLimitLow, scaleLimitHigh);
             // Picks which axis gets no spin.
-            int flag = Random.Range(0, 3);
+            int stillAxis = Random.Range(0, 3);
             // Pooled instances keep their previous angles, so these are cleared.
             rotateTrans.localEulerAngles = Vector3.zero;
-            switch (flag) {
+            switch (stillAxis) {
                 case 0:
                     _rotSpeed = new Vector3(0, Random.Range(-rotSpeedLimit, rotSpeedLimit), Random.Range(-rotSpeedLimit, rotSpeedLimit));
                     break;

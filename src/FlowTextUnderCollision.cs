@@ -22,7 +22,7 @@ namespace Weltavex
         private float _dot; //飞机的朝向跟当前字体的朝向 之间的关系
         private float _stayDuration; //字在飞机面前需要停留的时间
 
-        private ParticleSystem _instance;
+        private ParticleSystem _particleInstance;
 
         public void ChangeWords(string text)
         {
@@ -36,17 +36,17 @@ namespace Weltavex
             {
                 int length = _TMPRO.text.Length;
                 Vector3 startPos = new Vector3(-1.5f, 0, 0);
-                if (_instance == null)
+                if (_particleInstance == null)
                 {
                     // The particle is spawned once and reused on later flows.
-                    _instance = KPool.Spawn(particle, startPos, Quaternion.identity, transform);
+                    _particleInstance = KPool.Spawn(particle, startPos, Quaternion.identity, transform);
                 }
                 else
                 {
-                    _instance.transform.localPosition = startPos;
+                    _particleInstance.transform.localPosition = startPos;
                 }
-                _instance.Play();
-                _instance.transform.DOLocalMoveX(-1.5f, 1);
+                _particleInstance.Play();
+                _particleInstance.transform.DOLocalMoveX(-1.5f, 1);
                 // Removes one character per tick, length ticks in all, so the whole text goes in
                 // about 0.3 s. With 10 characters that is one every 0.03 s.
                 WTimerManager.AddTimer(0.3f / length, UpdateText, this, false, length);

@@ -37,8 +37,8 @@ namespace Weltavex
 
         private Transform _collisionTrans;
 
-        private float _leftObjY;
-        private float _rightObjY;
+        private float _leftTargetY;
+        private float _rightTargetY;
 
         private float _guideTS;
         private float _guideDuration;
@@ -53,8 +53,8 @@ namespace Weltavex
 
         private CanvasGroup _rightCG;
 
-        private Vector2 _tempLeft;
-        private Vector2 _tempRight;
+        private Vector2 _leftFingerPos;
+        private Vector2 _rightFingerPos;
         private Image _leftLight;
         private Image _rightLight;
         private int _hintIndex;
@@ -249,13 +249,13 @@ namespace Weltavex
             {
                 if (angleDiff > 0f)
                 {
-                    _leftObjY = _midY + _aidYRange;
-                    _rightObjY = _midY - _aidYRange;
+                    _leftTargetY = _midY + _aidYRange;
+                    _rightTargetY = _midY - _aidYRange;
                 }
                 else
                 {
-                    _leftObjY = _midY - _aidYRange;
-                    _rightObjY = _midY + _aidYRange;
+                    _leftTargetY = _midY - _aidYRange;
+                    _rightTargetY = _midY + _aidYRange;
                 }
 
 
@@ -265,13 +265,13 @@ namespace Weltavex
             {
                 if (dot > 0f)
                 {
-                    _leftObjY = _midY - _aidYRange;
-                    _rightObjY = _midY - _aidYRange;
+                    _leftTargetY = _midY - _aidYRange;
+                    _rightTargetY = _midY - _aidYRange;
                 }
                 else
                 {
-                    _leftObjY = _midY + _aidYRange;
-                    _rightObjY = _midY + _aidYRange;
+                    _leftTargetY = _midY + _aidYRange;
+                    _rightTargetY = _midY + _aidYRange;
                 }
 
 
@@ -301,7 +301,7 @@ namespace Weltavex
             if (returnFlag)
                 duration *= 0.8f;
             leftFinger.DOKill();
-            leftFinger.DOAnchorPosY(_leftObjY, duration).SetEase(Ease.Linear)
+            leftFinger.DOAnchorPosY(_leftTargetY, duration).SetEase(Ease.Linear)
                 .OnComplete(() =>
                 {
                     _leftLight.DOFade(0.5f, 0.5f);
@@ -309,7 +309,7 @@ namespace Weltavex
                 });
             _leftLight.DOFade(1f, 0.5f);
             rightFinger.DOKill();
-            rightFinger.DOAnchorPosY(_rightObjY, duration).SetEase(Ease.Linear);
+            rightFinger.DOAnchorPosY(_rightTargetY, duration).SetEase(Ease.Linear);
             _rightLight.DOFade(1f, 0.5f);
         }
 
@@ -404,8 +404,8 @@ namespace Weltavex
                         // GuideMove restarts the tweens every frame while this stays true.
                         if (Time.time - _guideTS > _guideDuration)
                         {
-                            _leftObjY = _midY;
-                            _rightObjY = _midY;
+                            _leftTargetY = _midY;
+                            _rightTargetY = _midY;
                             GuideMove(true);
                         }
                     }
@@ -418,9 +418,9 @@ namespace Weltavex
                     rightFinger.transform.localEulerAngles = new Vector3(0, 0, targetAngle);
                     // Only y is filled in. The x of both temporary vectors stays 0 as given to
                     // TouchInputCal.
-                    _tempLeft.y = leftFinger.anchoredPosition.y * UIManager.UIToScreenFactor;
-                    _tempRight.y = rightFinger.anchoredPosition.y * UIManager.UIToScreenFactor;
-                    GuideInput = InputManager.TouchInputCal(_tempLeft, _tempRight);
+                    _leftFingerPos.y = leftFinger.anchoredPosition.y * UIManager.UIToScreenFactor;
+                    _rightFingerPos.y = rightFinger.anchoredPosition.y * UIManager.UIToScreenFactor;
+                    GuideInput = InputManager.TouchInputCal(_leftFingerPos, _rightFingerPos);
 
                     // The guide ends once the score equals the number of guide obstacles. The flag
                     // is cleared at once so this runs only once, and the fade-out starts a second

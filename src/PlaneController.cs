@@ -254,11 +254,11 @@ namespace Weltavex
 
                 BurstInstance.startColor = color; // 特效
                 EndParticleInstance.startColor = color;
-                Vector3 th = KUtils.RGBToHSV(color);
+                Vector3 hsv = KUtils.RGBToHSV(color);
                 // The light and airflow colour keeps the hue and value but only 40% of the
                 // saturation of the particle colour.
-                th.y *= 0.4f;
-                color = Color.HSVToRGB(th.x, th.y, th.z);
+                hsv.y *= 0.4f;
+                color = Color.HSVToRGB(hsv.x, hsv.y, hsv.z);
                 spotLightParticle.startColor = color; // 气流
                 // A duration of zero or less sets colours at once instead of tweening.
                 if (duration > 0)
@@ -383,11 +383,7 @@ namespace Weltavex
             if (GameManager.CurrGameType != GameManager.GameTypeEnum.Zen &&
                 GameManager.CurrGameType != GameManager.GameTypeEnum.About)
             {
-                // A wall hit reports index -1, and the end reason is "Wall" or "Coll" followed by
-                // the obstacle code.
-                if (wall)
-                    collisionIndex = -1;
-
+                // The end reason is "Wall", or "Coll" followed by the obstacle code.
                 Instance._collisionFlag = true;
                 GameManager.End(wall ? "Wall" : "Coll" + collisionIndex);
             }

@@ -8,20 +8,20 @@ namespace Weltavex
      */
     public class PlaneTrigger : MonoBehaviour
     {
-        private void OnTriggerEnter(Collider collision)
+        private void OnTriggerEnter(Collider other)
         {
             switch (GameManager.CurrStatus)
             {
                 case GameManager.GameStatusEnum.Gaming:
                     // The child named Channel is the opening of a gate; any other trigger that is
                     // not named Wall counts as hitting the gate body.
-                    if (collision.name.Equals("Channel"))
+                    if (other.name.Equals("Channel"))
                     {
-                        var wayPoint = collision.GetComponentInParent<PlaneCollision>();
-                        PlaneController.PassThrough(wayPoint.showThroughFX);
+                        var gate = other.GetComponentInParent<PlaneCollision>();
+                        PlaneController.PassThrough(gate.showThroughFX);
 		                CollisionSpawner.Instance.RefreshCurrCollision();
                     }
-                    else if (collision.name.Equals("Wall"))
+                    else if (other.name.Equals("Wall"))
                     {
                         PlaneController.Collision(true);
                     }
@@ -29,7 +29,7 @@ namespace Weltavex
                     {
                         // The gate's PlaneCollision is expected on the parent two levels above the
                         // collider.
-                        PlaneController.Collision(false, collision.transform.parent.parent.gameObject.GetComponent<PlaneCollision>().codeName);
+                        PlaneController.Collision(false, other.transform.parent.parent.gameObject.GetComponent<PlaneCollision>().codeName);
                     }
                     break;
                 case GameManager.GameStatusEnum.Ending:

@@ -43,11 +43,11 @@ namespace Weltavex
             }
         }
 
-        private void PauseTrack(bool flag)
+        private void PauseTrack(bool pause)
         {
             for (int i = 0; i < _sourceArr.Length; i++)
             {
-                if (flag)
+                if (pause)
                 {
                     _sourceArr[i].Pause();
                 }

@@ -15,7 +15,7 @@ namespace Weltavex
         public float aboutEndDelay = 12;
 
         private float _planeZ;
-        private float _aboutSpawnZIndex;
+        private float _aboutSpawnZ;
         private int _aboutPieceIndex;
         private WTimerManager.Timer _aboutEndTimer;
         private bool _prespawnFlag;
@@ -61,12 +61,12 @@ namespace Weltavex
         /// </summary>
         private void AboutTextSpawnCheck()
         {
-            if (_planeZ > _aboutSpawnZIndex + spawnZDistanceForAbout)
+            if (_planeZ > _aboutSpawnZ + spawnZDistanceForAbout)
             {
                 if (_aboutPieceIndex < PiecesManager.AboutPieceCount)
                 {
                     SpawnTextInner(_planeZ + spawnZDistanceForAbout);
-                    _aboutSpawnZIndex = _planeZ;
+                    _aboutSpawnZ = _planeZ;
                 }
                 else if (_aboutEndTimer == null)
                 {
@@ -108,7 +108,7 @@ namespace Weltavex
             _spawnList.Clear();
             // Setting this to -spawnZDistanceForAbout makes the first About text spawn once the
             // plane passes z 0.
-            _aboutSpawnZIndex = -spawnZDistanceForAbout;
+            _aboutSpawnZ = -spawnZDistanceForAbout;
             // Progress is saved only if a Normal or TouchGuide text was shown during the run.
             if (_SpawnTextFlag)
             {

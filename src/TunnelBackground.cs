@@ -44,9 +44,9 @@ namespace Weltavex
 
         private List<GameObject> _ghostList = new List<GameObject>();
 
-        private float _ghostSpawnZIndex;
+        private float _ghostSpawnZ;
 
-        private int _listCapacity;
+        private int _ringCapacity;
 
         private float _planeZ;
 
@@ -54,7 +54,7 @@ namespace Weltavex
 
         private List<GameObject> _ringList = new List<GameObject>();
 
-        private float _ringSpawnZIndex;
+        private float _ringSpawnZ;
 
         /// <summary>
         /// The material colour is scaled by ringColorScale, which can push components above 1 (e.g.
@@ -97,7 +97,7 @@ namespace Weltavex
                 KPool.Despawn(_ringList[i]);
             }
             _ringList.Clear();
-            _ringSpawnZIndex = 0;
+            _ringSpawnZ = 0;
 
             // Ghost lists are cleared only while ghostPlaneFlag is set, so turning the flag off
             // between runs leaves older ghosts in the scene.
@@ -108,7 +108,7 @@ namespace Weltavex
                     KPool.Despawn(_ghostList[i]);
                 }
                 _ghostList.Clear();
-                _ghostSpawnZIndex = 0;
+                _ghostSpawnZ = 0;
             }
         }
 
@@ -116,18 +116,18 @@ namespace Weltavex
         {
             GameObject go = KPool.Spawn(ghostPlanePrefab);
 
-            float rand = UnityEngine.Random.Range(0f, 360f);
-            float rad = UnityEngine.Random.Range(ghostPlaneRadiusLow, ghostPlaneRadiusHigh);
+            float angle = UnityEngine.Random.Range(0f, 360f);
+            float radius = UnityEngine.Random.Range(ghostPlaneRadiusLow, ghostPlaneRadiusHigh);
             // Random.Range(0f, 360f) is passed to Mathf.Cos and Mathf.Sin, which take radians, so
-            // the angle simply wraps many times; the spawn point still lies on a circle of radius
-            // rad around the tunnel axis.
-            float x = rad * Mathf.Cos(rand);
-            float y = rad * Mathf.Sin(rand);
+            // the angle simply wraps many times; the spawn point still lies on a circle of that
+            // radius around the tunnel axis.
+            float x = radius * Mathf.Cos(angle);
+            float y = radius * Mathf.Sin(angle);
 
-            go.transform.position = new Vector3(x, y, _ghostSpawnZIndex);
+            go.transform.position = new Vector3(x, y, _ghostSpawnZ);
             // The next ghost position moves forward by a random 100 to 500 units, so ghosts are
             // spaced unevenly along the run.
-            _ghostSpawnZIndex += UnityEngine.Random.Range(ghostPlaneIntervalLow, ghostPlaneIntervalHigh);
+            _ghostSpawnZ += UnityEngine.Random.Range(ghostPlaneIntervalLow, ghostPlaneIntervalHigh);
             // Parenting under _ringParent lets SetBackgroundActive and OnEnable/OnDisable show or
             // hide ghosts together with the rings.
             go.transform.parent = _ringParent;
@@ -168,7 +168,7 @@ namespace Weltavex
             base.Start();
             // Holds the number of rings that fit in the pre-spawn window plus a margin, e.g. 200 /
             // 30 = 6, plus 3 = 9.
-            _listCapacity = (int)(preSpawnDistance / ringInterval) + 3;
+            _ringCapacity = (int)(preSpawnDistance / ringInterval) + 3;
             _ringParent = new GameObject("ringParent").transform;
             GameManager.GameStatusChange += GameStatusChangeHandler;
         }
@@ -197,17 +197,17 @@ namespace Weltavex
 
                 // At most one ring spawns per frame, so after a Reset or a large jump in plane z
                 // the rings catch up over several frames.
-                if (_planeZ + preSpawnDistance > _ringSpawnZIndex)
+                if (_planeZ + preSpawnDistance > _ringSpawnZ)
                 {
                     GameObject go = KPool.Spawn(ringPrefab);
                     go.transform.eulerAngles = new Vector3(90, 0, 0);
-                    go.transform.position = new Vector3(0, 0, _ringSpawnZIndex);
+                    go.transform.position = new Vector3(0, 0, _ringSpawnZ);
                     go.transform.parent = _ringParent;
                     _ringList.Add(go);
-                    _ringSpawnZIndex += ringInterval;
-                    // Only the last _listCapacity rings stay; the oldest, behind the plane, goes
+                    _ringSpawnZ += ringInterval;
+                    // Only the last _ringCapacity rings stay; the oldest, behind the plane, goes
                     // back to the pool.
-                    if (_ringList.Count > _listCapacity)
+                    if (_ringList.Count > _ringCapacity)
                     {
                         KPool.Despawn(_ringList[0]);
                         _ringList.RemoveAt(0);
@@ -216,7 +216,7 @@ namespace Weltavex
 
                 if (ghostPlaneFlag)
                 {
-                    if (_planeZ + preSpawnDistance > _ghostSpawnZIndex
+                    if (_planeZ + preSpawnDistance > _ghostSpawnZ
                         && GameManager.CurrStatus == GameManager.GameStatusEnum.Gaming)
                     {
                         SpawnGhostPlane();

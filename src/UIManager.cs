@@ -63,10 +63,10 @@ namespace Weltavex
 
 		void ColorChangeHandler(Color color, float duration)
 		{
-			Color color1 = color;
+			Color textColor = color;
 			// The distance text gets the theme colour at 60% of its alpha.
-			color1.a *= .6f;
-			voyageText.DOColor(color1, duration);
+			textColor.a *= .6f;
+			voyageText.DOColor(textColor, duration);
 			Vector3 hsv = KUtils.RGBToHSV(color);
 			// The UI tint is a darker, less saturated form of the theme colour; with the defaults,
 			// V is scaled by 0.6 and S by 0.5.
@@ -143,16 +143,16 @@ namespace Weltavex
             {
 				// 小于10:18，不用考虑高度不够用的问题，宽度是关键
 				// 现在11:16看着像是样本，还是适当向高度压
-				float factor1 = (0.563f - aspectRatio) / 0.063f;
-                Scaler.matchWidthOrHeight = Mathf.Lerp(.5f, 1f, factor1);
+				float factor = (0.563f - aspectRatio) / 0.063f;
+                Scaler.matchWidthOrHeight = Mathf.Lerp(.5f, 1f, factor);
 			}
 			else
             {
 				// 大于10:18，这边宽度没问题，速度是关键
 				// 如19:9是样板，ipad等宽屏轻微调整高度
 				// 如iphone4s等高屏适当调整高度，防止过长
-				float factor1 = (aspectRatio - 0.563f) / 0.187f;
-				Scaler.matchWidthOrHeight = Mathf.Lerp(.5f, 0f, factor1);
+				float factor = (aspectRatio - 0.563f) / 0.187f;
+				Scaler.matchWidthOrHeight = Mathf.Lerp(.5f, 0f, factor);
 			}
             UIToScreenFactor = Canvas.scaleFactor;
 			ScreenToUIFactor = 1f / Canvas.scaleFactor;

@@ -59,7 +59,7 @@ namespace Weltavex {
     /// </summary>
     public class WDiscreteRecognizer<T> : WRecognizer<T> where T : WDiscreteData, new() {
         private int _currTime;
-        private float _currInterval;
+        private float _firstRecognizeTime;
 
         private int _time = 1;
         private float minInterval;
@@ -105,12 +105,12 @@ namespace Weltavex {
                 if (dontFitInputNum == 0) {
                     if (_currTime < time - 1) {
                         if (_currTime == 0) {
-                            _currInterval = Time.realtimeSinceStartup;
+                            _firstRecognizeTime = Time.realtimeSinceStartup;
                         }
 
                         _currTime++;
                     } else {
-                        var curInterval = Time.realtimeSinceStartup - _currInterval;
+                        var curInterval = Time.realtimeSinceStartup - _firstRecognizeTime;
                         if (curInterval > minInterval && curInterval < maxInterval) {
                             InvokeCallback();
                         }
