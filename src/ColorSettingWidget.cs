@@ -117,13 +117,13 @@ namespace Weltavex
         {
             // The 0 to 1 slider position is mapped onto the 0.2 to 0.7 saturation range; Refresh
             // maps stored values back the other way.
-            value = KUtils.CalValueByLimit(value, 0, 1, 0.2f, 0.7f, true);
+            value = KUtils.CalValueByLimit(value, 0, 1, RenderManager.Saturation_Low, RenderManager.Saturation_High, true);
             RenderManager.SaturationLow = value;
         }
 
         private void SaturationMaxChanged(float value)
         {
-            value = KUtils.CalValueByLimit(value, 0, 1, 0.2f, 0.7f, true);
+            value = KUtils.CalValueByLimit(value, 0, 1, RenderManager.Saturation_Low, RenderManager.Saturation_High, true);
             RenderManager.SaturationHigh = value;
         }
 
@@ -144,13 +144,13 @@ namespace Weltavex
         private void ValueMinChanged(float value)
         {
             // The value (brightness) range is kept within 0.7 to 0.9.
-            value = KUtils.CalValueByLimit(value, 0, 1, 0.7f, 0.9f, true);
+            value = KUtils.CalValueByLimit(value, 0, 1, RenderManager.Value_Low, RenderManager.Value_High, true);
             RenderManager.ValueLow = value;
         }
 
         private void ValueMaxChanged(float value)
         {
-            value = KUtils.CalValueByLimit(value, 0, 1, 0.7f, 0.9f, true);
+            value = KUtils.CalValueByLimit(value, 0, 1, RenderManager.Value_Low, RenderManager.Value_High, true);
             RenderManager.ValueHigh = value;
         }
 
@@ -173,12 +173,12 @@ namespace Weltavex
             whiteToggle.isOn = (RenderManager.ColorEnable & 128) == 128;
             ToggleRefresh(whiteToggle);
 
-            float minSat = KUtils.CalValueByLimit(RenderManager.SaturationLow, 0.2f, 0.7f, 0, 1, true);
-            float maxSat = KUtils.CalValueByLimit(RenderManager.SaturationHigh, 0.2f, 0.7f, 0, 1, true);
+            float minSat = KUtils.CalValueByLimit(RenderManager.SaturationLow, RenderManager.Saturation_Low, RenderManager.Saturation_High, 0, 1, true);
+            float maxSat = KUtils.CalValueByLimit(RenderManager.SaturationHigh, RenderManager.Saturation_Low, RenderManager.Saturation_High, 0, 1, true);
             saturationSlider.SetValue(minSat, maxSat);
 
-            float minVal = KUtils.CalValueByLimit(RenderManager.ValueLow, 0.7f, 0.9f, 0, 1, true);
-            float maxVal = KUtils.CalValueByLimit(RenderManager.ValueHigh, 0.7f, 0.9f, 0, 1, true);
+            float minVal = KUtils.CalValueByLimit(RenderManager.ValueLow, RenderManager.Value_Low, RenderManager.Value_High, 0, 1, true);
+            float maxVal = KUtils.CalValueByLimit(RenderManager.ValueHigh, RenderManager.Value_Low, RenderManager.Value_High, 0, 1, true);
             valueSlider.SetValue(minVal, maxVal);
         }
 

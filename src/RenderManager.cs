@@ -222,10 +222,10 @@ namespace Weltavex
             ColorDefine current = colorDefineArr[seed];
             Color color = Color.Lerp(current.limit1, current.limit2, UnityEngine.Random.Range(0, 1f));
             Vector3 hsv = color.RGBToHSV();
-            // Index 7, white, keeps the saturation of its lerped limits so it does not gain
+            // White keeps the saturation of its lerped limits so it does not gain
             // colour. Every other entry gets a random saturation between the global low and the
             // per-colour raised high.
-            if (seed != 7)
+            if (seed != (int)ColorTypeEnum.white)
                 hsv.y = Mathf.Lerp(SaturationLow, SaturationHigh + current.saturationHighOffset, UnityEngine.Random.Range(0, 1f));
 
             // valueOffset shifts both bounds. With defaults 0.7 and 0.9 and an offset of 0.05,
