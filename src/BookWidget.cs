@@ -326,8 +326,7 @@ namespace Weltavex
                 {
                     posx = rightPointStart + (i - 10) * pointInterval;
                 }
-                RectTransform rt = img.rectTransform;
-                rt.anchoredPosition = new Vector2(posx, pointY);
+                img.rectTransform.anchoredPosition = new Vector2(posx, pointY);
                 _pointList.Add(img);
             }
         }

@@ -124,7 +124,7 @@ namespace Weltavex
             _PadYHalf = padYHalfRange * Screen.dpi / 2.54f;
             // When dpi is 0, _PadYHalf is 0 and its inverse is infinite, so the pad layout is only
             // used when dpi is known.
-            _PadFlag = Screen.dpi != 0 && _PadYHalf < _PhoneYHalf ? true : false;
+            _PadFlag = Screen.dpi != 0 && _PadYHalf < _PhoneYHalf;
             _PhoneYHalfFactor = 1f / _PhoneYHalf;
             _PadYHalfFactor = 1f / _PadYHalf;
 
@@ -161,8 +161,8 @@ namespace Weltavex
             Input.gyro.enabled = true;
             Input.gyro.updateInterval = 0.033f;
             _InputType = (inputTypeEnum)PlayerPrefs.GetInt("InputType", (int)inputTypeEnum.Touch);
-            _SecureTouchFlag = PlayerPrefs.GetInt("SecureTouchFlag", 1) == 1 ? true : false;
-            _YInverse = PlayerPrefs.GetInt("YInverse", 0) == 1 ? true : false;
+            _SecureTouchFlag = PlayerPrefs.GetInt("SecureTouchFlag", 1) == 1;
+            _YInverse = PlayerPrefs.GetInt("YInverse", 0) == 1;
             // The default is picked so that the lerp in GameStatusChangeHandler yields a factor of
             // exactly 1.
             _Sensitivity = PlayerPrefs.GetFloat("Sensitivity", (1f - sensitivityMinRange) / (sensitivityMaxRange - sensitivityMinRange));

@@ -207,7 +207,7 @@ namespace Weltavex
             // saved.
             if (_guideFlag)
             {
-                guideBtn.gameObject.SetActive(false);
+                guideBtn.SetActive(false);
                 _guideFlag = false;
 
                 PlayerPrefs.SetInt("MainGuideFlag", 1);

@@ -291,7 +291,7 @@ namespace Weltavex
 			_cg = GetComponent<CanvasGroup>();
 			// The first child is expected to hold the close button.
 			transform.GetChild(0).GetComponent<Button>().onClick.AddListener(Close);
-			albumBtn.onClick.AddListener(() => { AlbumClicked(); });
+			albumBtn.onClick.AddListener(AlbumClicked);
 			ListInit();
 		}
 	}

@@ -235,7 +235,7 @@ namespace Weltavex
             }
 
             AnalyticsManager.CollectAPiece(key, isAD);
-            KPlatformNew.CompleteAchievement((KPlatformNew.AchievementEnum)(int)theme, _UnlockedPieceDic[theme].Count);
+            KPlatformNew.CompleteAchievement((KPlatformNew.AchievementEnum)theme, _UnlockedPieceDic[theme].Count);
             return true;
         }
 

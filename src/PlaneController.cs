@@ -400,10 +400,9 @@ namespace Weltavex
         /// <param name="showFX"></param>
         public static void PassThrough(bool showFX)
         {
-            GameManager.GameStatusEnum status = GameManager.CurrStatus;
             // Score and burst effect apply only while playing; the burst is placed five units
             // ahead of the plane.
-            if (status == GameManager.GameStatusEnum.Gaming)
+            if (GameManager.CurrStatus == GameManager.GameStatusEnum.Gaming)
             {
                 GameManager.Score++;
 

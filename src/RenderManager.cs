@@ -579,7 +579,7 @@ namespace Weltavex
 
         public static void RechangeColor()
         {
-            Color color = Color.clear;
+            Color color;
             GetNewColor(out color, out _ColorSeed);
             RechangeColor(color, _ColorSeed);
         }

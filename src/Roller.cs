@@ -17,9 +17,8 @@ namespace Weltavex
 			this.pedestal.localEulerAngles = Vector3.zero;
 			if (this.pedestalRange > 0f)
 			{
-				UnityRandom unityRandom = new UnityRandom();
 				// Draws a point from the 90–91 ring and scales it by pedestalRange.
-				this.pedestal.localPosition = unityRandom.PointOnRing(90f, 91f) * this.pedestalRange;
+				this.pedestal.localPosition = new UnityRandom().PointOnRing(90f, 91f) * this.pedestalRange;
 			}
 			// Base Init runs last, so colliders are enabled only after the pedestal has moved.
 			base.Init(centerDis, halfY, duration);

@@ -77,7 +77,7 @@ namespace Weltavex
                     _sourceArr[i].volume = 1;
                 }
             }
-            if (!_playFlag) _playFlag = true;
+            _playFlag = true;
         }
 
         private void StopTrack()

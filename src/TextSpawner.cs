@@ -34,8 +34,7 @@ namespace Weltavex
         {
             for (int a = 0; a < _spawnList.Count; a++)
             {
-                Transform t = _spawnList[a].transform;
-                if (_planeZ > t.position.z + 10)
+                if (_planeZ > _spawnList[a].transform.position.z + 10)
                 {
                     KPool.Despawn(_spawnList[a]);
                     _spawnList.Remove(_spawnList[a]);

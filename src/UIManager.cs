@@ -135,7 +135,7 @@ namespace Weltavex
 
 		void ScalerAdjust()
 		{
-			float aspectRatio = (float)Screen.height / (float)Screen.width;
+			float aspectRatio = (float)Screen.height / Screen.width;
 			// 0.56338 is 40/71; RatioRatio is 1 when height/width equals that value.
 			RatioRatio = 0.5633802816901408f / aspectRatio;
 

@@ -13,8 +13,7 @@ namespace Weltavex {
         protected bool _recognizeSucc;
 
         public override bool Recognize() {
-            var res = base.Recognize();
-            if (res) {
+            if (base.Recognize()) {
                 if (WInputController.InputCount != inputCount) {
                     RecognizeEnd();
                     return false;
@@ -86,8 +85,7 @@ namespace Weltavex {
         }
 
         public override bool Recognize() {
-            var res = base.Recognize();
-            if (res) {
+            if (base.Recognize()) {
                 // A missing input or the wrong number of inputs resets the count, so repeats must
                 // be consecutive.
                 if (WInputController.InputCount == 0 || WInputController.InputCount != inputCount) {
