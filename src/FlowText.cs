@@ -129,8 +129,8 @@ namespace Weltavex
 
         void FixedUpdate()
         {
-            // Only reacts while the plane is within 100 units ahead and 10 units behind the text,
-            // offset by forwardZ.
+            // Only reacts while the text is within 100 units ahead of the plane and 10 units behind
+            // it, offset by forwardZ.
             var dZ = transform.position.z - PlaneController.Instance.transform.position.z - forwardZ;
             if (dZ < 100 && dZ > -10)
             {

@@ -123,8 +123,7 @@ namespace Weltavex
                 _aidYRange = InputManager.YHalf * UIManager.ScreenToUIFactor;
                 _midY = InputManager.YMiddle * UIManager.ScreenToUIFactor;
 
-                // The left finger sits at +inputX and the right at -inputX, which suggests each is
-                // anchored to its own screen edge.
+                // The left finger sits at +inputX and the right at -inputX.
                 leftFinger.anchoredPosition = new Vector2(inputX, _midY);
                 rightFinger.anchoredPosition = new Vector2(-inputX, _midY);
 
@@ -219,7 +218,7 @@ namespace Weltavex
 
             var angleDiff = PlaneController.Instance.transform.eulerAngles.z -
                             CollisionSpawner.Instance.currCollision.transform.eulerAngles.z;
-            // Folds the difference into (-90, 90]. For example, 170 becomes -10 and -100 becomes
+            // Folds the difference into [-90, 90]. For example, 170 becomes -10 and -100 becomes
             // 80, because a turn of 180 degrees lines up the same way.
             angleDiff %= 180f;
             if (angleDiff < 0f && Mathf.Abs(angleDiff) > 90f)
