@@ -22,7 +22,7 @@ namespace Fly
             Text debug = Kit.Text(canvas, "Debug", "");
             Button color = Kit.Button(canvas, "Color");
 
-            MainWidget main = BuildMain(canvas);
+            BuildMain(canvas);
             BuildGame(canvas);
             Image bookShield;
             BuildBook(canvas, out bookShield);

@@ -35,7 +35,7 @@ namespace Fly
         private Vector2 _touchPos0;
         private Vector2 _touchPos1;
         private WTouchStick _stick;
-        private bool _left;
+        private bool _quit;
 
         public static void RegisterScenes()
         {
@@ -103,11 +103,11 @@ namespace Fly
 
         private void QuitApplication()
         {
-            if (_left)
+            if (_quit)
             {
                 return;
             }
-            _left = true;
+            _quit = true;
             EngineHost.SendApplicationPause(true);
             if (EngineHost.QuitRequested)
             {
