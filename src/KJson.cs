@@ -59,10 +59,10 @@ namespace Weltavex
                 case JsonValueKind.String:
                     return element.GetString();
                 case JsonValueKind.Number:
-                    long l;
-                    if (element.TryGetInt64(out l))
+                    long whole;
+                    if (element.TryGetInt64(out whole))
                     {
-                        return l;
+                        return whole;
                     }
                     return double.Parse(element.GetRawText(), NumberStyles.Float, CultureInfo.InvariantCulture);
                 case JsonValueKind.True:

@@ -5,7 +5,7 @@ using Object = UnityEngine.Object;
 namespace Weltavex
 {
     /// <summary>
-    /// A pool a prefab. Despawn deactivates an instance and keeps it for the next Spawn of the same
+    /// A pool per prefab. Despawn deactivates an instance and keeps it for the next Spawn of the same
     /// prefab, which reactivates it with the state it had (fields, children, position unless a new
     /// one is given); a new instance is made only when none is free.
     /// </summary>

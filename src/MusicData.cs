@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Weltavex
 {
     /// <summary>
-    /// One track's beat map, a data asset a track: obstacles spawn on the beats.
+    /// One track's beat map, a data asset per track: obstacles spawn on the beats.
     /// </summary>
     public class MusicData : ScriptableObject
     {
