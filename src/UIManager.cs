@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using DG.Tweening;
 using I2.Loc;
@@ -25,7 +24,6 @@ namespace Weltavex
 		public static Canvas Canvas;
 		public static CanvasScaler Scaler;
 		public static float RatioRatio;
-		static UnityAction eo;
 
 		public Material uiMaterial;
 		public float uiMatVFactor = 0.6f;
