@@ -70,7 +70,7 @@ namespace Fly
             return b.GetComponent<Image>();
         }
 
-        private static MainWidget BuildMain(GameObject canvas)
+        private static void BuildMain(GameObject canvas)
         {
             GameObject go = Widget(canvas, "MainWidget");
             Button start = Kit.Button(go, "Start");
@@ -110,7 +110,6 @@ namespace Fly
             w.guideBtn = guide;
             w.zenBtnForShow = (RectTransform)zenFlash.transform;
             w.MusicBtn = music;
-            return w;
         }
 
         private static void BuildGame(GameObject canvas)
